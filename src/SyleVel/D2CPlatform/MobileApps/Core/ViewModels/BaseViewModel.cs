@@ -36,7 +36,7 @@ using SyleVel.D2CPlatform.MobileApps.Core.Views.Authentication.Login;
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
 {
-    public class BaseViewModel : ObservableObject, IReactiveObject, IEnableLogger, IActivatableViewModel
+    public partial class BaseViewModel : ObservableObject, IReactiveObject, IEnableLogger, IActivatableViewModel
     {
         private IESignatureStatusService _eSignStatusService;
         public readonly StateManagerContainer _stateManagerContainer;
@@ -90,7 +90,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
         /// These hide the ObservableObject events, so RaisePropertyChanged and
         /// RaisePropertyChanging notify only subscribers of these events.
         /// </summary>
-        public new event PropertyChangingEventHandler PropertyChanging;
+        public new event System.ComponentModel.PropertyChangingEventHandler PropertyChanging;
         public new event PropertyChangedEventHandler PropertyChanged;
 
         public void RaisePropertyChanged(PropertyChangedEventArgs args)
@@ -98,7 +98,9 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
             PropertyChanged?.Invoke(this, args);
         }
 
-        public void RaisePropertyChanging(PropertyChangingEventArgs args)
+        public void RaisePropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => IReactiveObjectExtensions.RaisePropertyChanged(this, propertyName);
+
+        public void RaisePropertyChanging(System.ComponentModel.PropertyChangingEventArgs args)
         {
             PropertyChanging?.Invoke(this, args);
         }
@@ -148,6 +150,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
             _connectivityChecks = c;
             _messagingCenter = m;
             _stateManagerContainer = Service<StateManagerContainer>();
+            this.SubscribePropertyChangedEvents();
 
             // The header takes 11% of screen height on iOS and 14% elsewhere, so on an
             // 800-unit-tall screen that is 88 versus 112.

@@ -9,8 +9,6 @@ using SyleVel.D2CPlatform.Shared.Client.Features.Policy;
 using SyleVel.D2CPlatform.Shared.Client.Features.Policy.Shared;
 using SyleVel.D2CPlatform.Models.Enums;
 using ReactiveUI.Fody.Helpers;
-using SyleVel.D2CPlatform.Shared.Client.Features.Policy.IntegratedNonFileable;
-using SyleVel.D2CPlatform.MobileApps.Core.Resources.Controls;
 
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.ContactUs;

@@ -18,14 +18,11 @@ using SyleVel.D2CPlatform.Shared.Client.Features.Policy.Shared;
 using SyleVel.D2CPlatform.Shared.Client.Features.Policy.ReinstatementDetails;
 using SyleVel.D2CPlatform.MobileApps.Core.Controls.ViewModels;
 using SyleVel.D2CPlatform.Shared.Client.Core.StateManagement;
-using SyleVel.D2CPlatform.Shared.Client.Features.Payments.Enums;
-using SyleVel.D2CPlatform.Shared.Client.Services.Utlities;
 using SyleVel.D2CPlatform.Shared.Client.Features.Payments.Schedule;
 using CommunityToolkit.Maui.Converters;
 using SyleVel.D2CPlatform.MobileApps.Core.Services;
 using CommunityToolkit.Mvvm.Messaging;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments.PaymentService;
-using Constants = SyleVel.D2CPlatform.MobileApps.Core.Helpers.Constants;
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments;
 

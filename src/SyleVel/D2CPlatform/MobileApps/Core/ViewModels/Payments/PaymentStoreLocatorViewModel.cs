@@ -14,7 +14,7 @@ using ReactiveUI;
 using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
 using ReactiveUI.Fody.Helpers;
 using Microsoft.Maui.Devices.Sensors;
-using SyleVel.D2CPlatform.Maui.App;
+using SyleVel.D2CPlatform.Maui;
 
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments;
@@ -241,7 +241,7 @@ public class PaymentStoreLocatorViewModel : PaymentBaseViewModel
             {
                 // ShowEmptyViewMessage is never set back to false in this class, so once shown it
                 // stays shown after a retry that finds stores.
-                EmptyViewTitle = Settings.StoreNotFoundErrorMessage;
+                EmptyViewTitle = App.Settings.StoreNotFoundErrorMessage;
                 ShowEmptyViewMessage = true;
             }
             // The page leaves the loading state even when nothing was found; the empty message,

@@ -5,7 +5,6 @@ using SyleVel.D2CPlatform.MobileApps.Core.Helpers;
 using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
 using SyleVel.D2CPlatform.MobileApps.Core.Options;
 using SyleVel.D2CPlatform.MobileApps.Core.Services;
-using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.PolicyInfo;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.PrivacyLegal;
 using SyleVel.D2CPlatform.Models.Enums;
 using SyleVel.D2CPlatform.Shared.Client.Core.StateManagement;

@@ -4,7 +4,6 @@ using SyleVel.D2CPlatform.MobileApps.Core.Helpers;
 using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
 using SyleVel.D2CPlatform.MobileApps.Core.Resources;
 using SyleVel.D2CPlatform.MobileApps.Core.Services;
-using SyleVel.D2CPlatform.Shared.Client.Features.DriverSafetyApp;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 

@@ -4,10 +4,8 @@ using System.Reactive;
 using Microsoft.Maui.Controls;
 using SyleVel.D2CPlatform.MobileApps.Core.Helpers;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide;
-using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.SXADashboard;
 using System.Windows.Input;
 using SyleVel.D2CPlatform.MobileApps.Core.Services;
-using SyleVel.D2CPlatform.Shared.Client.Features.DriverSafetyApp;
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide;
 

@@ -4,7 +4,6 @@ using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
 using ReactiveUI;
 using System.Reactive;
 using SyleVel.D2CPlatform.MobileApps.Core.Services;
-using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.SXADashboard;
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide;
 

@@ -8,7 +8,7 @@ using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Services.Models;
 using System.Reactive;
-using static SyleVel.D2CPlatform.MobileApps.Core.Constants;
+using SyleVel.D2CPlatform.MobileApps.Core.Constants;
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
 {

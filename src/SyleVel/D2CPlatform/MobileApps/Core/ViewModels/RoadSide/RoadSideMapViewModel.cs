@@ -11,7 +11,6 @@ using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Services.Adapters;
 using Services.Models;
-using Services.Tools;
 using System;
 using System.Collections.Generic;
 using System.Reactive;

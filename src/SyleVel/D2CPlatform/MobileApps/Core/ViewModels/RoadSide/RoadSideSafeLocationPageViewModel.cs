@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using SyleVel.D2CPlatform.ExternalServices.RoadsideAssistance;
-using SyleVel.D2CPlatform.MobileApps.Core.Exceptions;
 using SyleVel.D2CPlatform.MobileApps.Core.Helpers;
 using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
 using SyleVel.D2CPlatform.MobileApps.Core.Services;

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
-using SyleVel.D2CPlatform.MobileApps.Core.Exceptions;
 using SyleVel.D2CPlatform.MobileApps.Core.Helpers;
 using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
 using SyleVel.D2CPlatform.MobileApps.Core.Services;

@@ -1,3 +1,16 @@
+using Newtonsoft.Json;
+using ReactiveUI;
+using System.Reactive;
+using SyleVel.D2CPlatform.ExternalServices.RoadsideAssistance;
+using SyleVel.D2CPlatform.MobileApps.Core.Extensions;
+using SyleVel.D2CPlatform.MobileApps.Core.Helpers;
+using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
+using SyleVel.D2CPlatform.MobileApps.Core.Services;
+using SyleVel.D2CPlatform.Models.BusinessEntity;
+using SyleVel.D2CPlatform.Shared.Client.Features.Policy.Coverages;
+using SyleVel.D2CPlatform.Shared.Client.Features.Policy.Shared;
+using SyleVel.D2CPlatform.Shared.Client.Features.RoadSideAssistance;
+
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide;
 
 public class RoadSideViewModel : PolicyBaseViewModel
@@ -19,7 +32,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (_isRoadSideEnabled != value)
 			{
 				_isRoadSideEnabled = value;
-				((ReactiveObject)this).RaisePropertyChanged("IsRoadSideEnabled");
+				this.RaisePropertyChanged("IsRoadSideEnabled");
 			}
 		}
 	}
@@ -37,7 +50,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (!string.Equals(_roadSideCancelledMessage, value, StringComparison.Ordinal))
 			{
 				_roadSideCancelledMessage = value;
-				((ReactiveObject)this).RaisePropertyChanged("RoadSideCancelledMessage");
+				this.RaisePropertyChanged("RoadSideCancelledMessage");
 			}
 		}
 	}
@@ -55,7 +68,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (_hasLocationPermission != value)
 			{
 				_hasLocationPermission = value;
-				((ReactiveObject)this).RaisePropertyChanged("HasLocationPermission");
+				this.RaisePropertyChanged("HasLocationPermission");
 			}
 		}
 	}
@@ -73,7 +86,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (!object.Equals(_vehicles, value))
 			{
 				_vehicles = value;
-				((ReactiveObject)this).RaisePropertyChanged("Vehicles");
+				this.RaisePropertyChanged("Vehicles");
 			}
 		}
 	}
@@ -91,7 +104,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (_showVehicleListControl != value)
 			{
 				_showVehicleListControl = value;
-				((ReactiveObject)this).RaisePropertyChanged("ShowVehicleListControl");
+				this.RaisePropertyChanged("ShowVehicleListControl");
 			}
 		}
 	}
@@ -109,7 +122,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (_showNoCoverageMessage != value)
 			{
 				_showNoCoverageMessage = value;
-				((ReactiveObject)this).RaisePropertyChanged("ShowNoCoverageMessage");
+				this.RaisePropertyChanged("ShowNoCoverageMessage");
 			}
 		}
 	}
@@ -127,7 +140,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (_showPolicyCanceledMessage != value)
 			{
 				_showPolicyCanceledMessage = value;
-				((ReactiveObject)this).RaisePropertyChanged("ShowPolicyCanceledMessage");
+				this.RaisePropertyChanged("ShowPolicyCanceledMessage");
 			}
 		}
 	}
@@ -145,7 +158,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (!object.Equals(_vehicleClickedCommand, value))
 			{
 				_vehicleClickedCommand = value;
-				((ReactiveObject)this).RaisePropertyChanged("VehicleClickedCommand");
+				this.RaisePropertyChanged("VehicleClickedCommand");
 			}
 		}
 	}
@@ -163,7 +176,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (!object.Equals(_accidentChecklistCommand, value))
 			{
 				_accidentChecklistCommand = value;
-				((ReactiveObject)this).RaisePropertyChanged("AccidentChecklistCommand");
+				this.RaisePropertyChanged("AccidentChecklistCommand");
 			}
 		}
 	}
@@ -181,7 +194,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (!object.Equals(_call911Command, value))
 			{
 				_call911Command = value;
-				((ReactiveObject)this).RaisePropertyChanged("Call911Command");
+				this.RaisePropertyChanged("Call911Command");
 			}
 		}
 	}
@@ -199,7 +212,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (!object.Equals(_logCallRoadsideNumberCommand, value))
 			{
 				_logCallRoadsideNumberCommand = value;
-				((ReactiveObject)this).RaisePropertyChanged("LogCallRoadsideNumberCommand");
+				this.RaisePropertyChanged("LogCallRoadsideNumberCommand");
 			}
 		}
 	}
@@ -217,7 +230,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (!object.Equals(_onRequestServiceCommand, value))
 			{
 				_onRequestServiceCommand = value;
-				((ReactiveObject)this).RaisePropertyChanged("OnRequestServiceCommand");
+				this.RaisePropertyChanged("OnRequestServiceCommand");
 			}
 		}
 	}
@@ -381,7 +394,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (_isBusy != value)
 			{
 				_isBusy = value;
-				((ReactiveObject)this).RaisePropertyChanged("IsBusy");
+				this.RaisePropertyChanged("IsBusy");
 			}
 		}
 	}
@@ -399,7 +412,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (_displayRequestService != value)
 			{
 				_displayRequestService = value;
-				((ReactiveObject)this).RaisePropertyChanged("DisplayRequestService");
+				this.RaisePropertyChanged("DisplayRequestService");
 			}
 		}
 	}
@@ -417,7 +430,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (!object.Equals(_agentDetails, value))
 			{
 				_agentDetails = value;
-				((ReactiveObject)this).RaisePropertyChanged("AgentDetails");
+				this.RaisePropertyChanged("AgentDetails");
 			}
 		}
 	}
@@ -435,7 +448,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (_agentChannelVisibility != value)
 			{
 				_agentChannelVisibility = value;
-				((ReactiveObject)this).RaisePropertyChanged("AgentChannelVisibility");
+				this.RaisePropertyChanged("AgentChannelVisibility");
 			}
 		}
 	}
@@ -453,7 +466,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
 			if (_isCVPolicyVisibility != value)
 			{
 				_isCVPolicyVisibility = value;
-				((ReactiveObject)this).RaisePropertyChanged("IsCVPolicyVisibility");
+				this.RaisePropertyChanged("IsCVPolicyVisibility");
 			}
 		}
 	}

@@ -8,7 +8,6 @@ using SyleVel.D2CPlatform.Shared.Client.Features.Policy.Shared;
 using SyleVel.D2CPlatform.MobileApps.Core.Resources;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
-using Constants = SyleVel.D2CPlatform.MobileApps.Core.Constants.Constants;
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Policies.Documents;
 

@@ -16,7 +16,6 @@ using System.Net.Http.Json;
 using System.Reactive;
 using Action = System.Action;
 using Comparer = System.Collections.Generic.Comparer<SyleVel.D2CPlatform.Shared.Client.Features.Policy.Shared.PolicyModel>;
-using Constants = SyleVel.D2CPlatform.MobileApps.Core.Constants.Constants;
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Policies.Documents;
 

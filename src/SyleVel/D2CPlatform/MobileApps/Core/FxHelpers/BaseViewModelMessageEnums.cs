@@ -1,0 +1,8 @@
+namespace SyleVel.D2CPlatform.MobileApps.Core.FxHelpers
+{
+    public enum BaseViewModelMessageEnums
+    {
+        ShowBackButton,
+        ViewModelPopped
+    }
+}

@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+using SyleVel.D2CPlatform.Shared.Client.Features.Policy.Shared;
+
+namespace SyleVel.D2CPlatform.MobileApps.Core.Services
+{
+    public interface IDCardService
+    {
+        bool CanShowIDCardButton(PolicyModel term);
+
+        bool PolicyAllowsIDCard(PolicyModel term);
+
+        Task HandleIDCardClick(PolicyModel term);
+    }
+}

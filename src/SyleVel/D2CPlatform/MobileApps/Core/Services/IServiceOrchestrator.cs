@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+using SyleVel.D2CPlatform.Shared.Client.Features.Policy.Shared;
+
+namespace SyleVel.D2CPlatform.MobileApps.Core.Services
+{
+    public interface IServiceOrchestrator
+    {
+        Task<PolicyModel> GetDefaultPolicyAsync();
+
+        Task RefreshPolicyDataById(int policyId);
+    }
+}
