@@ -248,7 +248,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
         IsBackButtonVisible = true;
 
         VehicleClickedCommand = ReactiveCommand.CreateFromTask<VehicleModel>(ExecuteVehicleClickedCommand);
-        AccidentChecklistCommand = ReactiveCommand.CreateFromTask(async delegate
+        AccidentChecklistCommand = ReactiveCommand.CreateFromTask(async delegate ()
         {
             await ExecuteAccidentChecklistCommand();
         });
