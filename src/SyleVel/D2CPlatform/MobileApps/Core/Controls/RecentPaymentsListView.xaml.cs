@@ -1,0 +1,9 @@
+namespace SyleVel.D2CPlatform.MobileApps.Core.Controls;
+
+public partial class RecentPaymentsListView : ContentView
+{
+    public RecentPaymentsListView()
+    {
+        InitializeComponent();
+    }
+}
