@@ -20,6 +20,7 @@ namespace Stubs.Platform
         private static int _busy;
         private static long _finished;
         private static Exception _crash;
+        private static int _poolBaseline;
 
         public static bool IsUiThread => Thread.CurrentThread == _thread;
 
@@ -31,6 +32,12 @@ namespace Stubs.Platform
                 {
                     return;
                 }
+                // Pool threads the caller's own host keeps busy (a test runner's) are not the app's work.
+                _poolBaseline = Enumerable.Range(0, 5).Min(_ =>
+                {
+                    Thread.Sleep(10);
+                    return PoolThreadsBusy();
+                });
                 _thread = new Thread(Loop) { IsBackground = true, Name = "phone UI" };
                 _thread.Start();
             }
@@ -113,11 +120,13 @@ namespace Stubs.Platform
             }
         }
 
-        private static bool PoolBusy()
+        private static bool PoolBusy() => ThreadPool.PendingWorkItemCount > 0 || PoolThreadsBusy() > _poolBaseline;
+
+        private static int PoolThreadsBusy()
         {
             ThreadPool.GetMaxThreads(out var max, out _);
             ThreadPool.GetAvailableThreads(out var available, out _);
-            return ThreadPool.PendingWorkItemCount > 0 || max - available > (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
+            return max - available;
         }
 
         private static void Set(Type type, string setter, params object[] args) =>
