@@ -17,7 +17,14 @@ var sendTapped = typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFla
 var controls = new List<View>();
 while (true)
 {
-    HeadlessPlatform.Settle();
+    try
+    {
+        HeadlessPlatform.Settle();
+    }
+    catch (Exception e)
+    {
+        Console.WriteLine($"[phone] the app failed: {e.GetBaseException().Message}");
+    }
     HeadlessPlatform.Run(() => Show(Top()));
     if (!Console.IsInputRedirected)
     {

@@ -19,15 +19,20 @@ public sealed class Phone
 
     private Phone(Window window) => _window = window;
 
+    public static Phone Start(params string[] settings) => Start(null, settings);
+
     /// <summary>
-    /// A fresh backend and app; each setting ("Brand=JALTARIX", "FeatureFlags__RoadsideDay2=false")
-    /// overrides the settings file as a D2C_ environment variable does.
+    /// A fresh backend (arranged before the app starts) and app; each setting ("Brand=JALTARIX",
+    /// "FeatureFlags__RoadsideDay2=false") overrides the settings file as a D2C_ environment variable does.
     /// </summary>
-    public static Phone Start(params string[] settings)
+    public static Phone Start(Action<Backend> arrange, params string[] settings)
     {
         HeadlessPlatform.Install();
         HeadlessPlatform.Settle();
         Backend.Reset();
+        arrange?.Invoke(Backend.Current);
+        App.ShouldCheckESign = true;
+        App.BillingDetailsPaymentMethod = null;
         Overrides.ForEach(name => Environment.SetEnvironmentVariable(name, null));
         Overrides.Clear();
         foreach (var setting in settings)
@@ -63,6 +68,16 @@ public sealed class Phone
     public T Vm<T>() => Assert.IsType<T>(Top.BindingContext);
 
     public PopUpConfigModel Popup => Top.BindingContext as PopUpConfigModel;
+
+    /// <summary>The visible label texts of the page on top.</summary>
+    public IEnumerable<string> Texts => Labels(Top);
+
+    private static IEnumerable<string> Labels(Element element) => element switch
+    {
+        VisualElement { IsVisible: false } => [],
+        Label label => [label.Text],
+        _ => ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>().SelectMany(Labels),
+    };
 
     public Phone SignIn(string user = "driver", string password = "Passw0rd!") => On(() =>
     {

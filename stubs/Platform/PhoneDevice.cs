@@ -86,8 +86,9 @@ namespace Stubs.Platform
         public Task<bool> AppPackageFileExistsAsync(string filename) =>
             Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
 
-        private static Location Position() =>
-            new Location(Backend.Current.Device.Latitude, Backend.Current.Device.Longitude) { Timestamp = DateTimeOffset.Now };
+        private static Location Position() => Backend.Current.Device.LocationOn
+            ? new Location(Backend.Current.Device.Latitude, Backend.Current.Device.Longitude) { Timestamp = DateTimeOffset.Now }
+            : null;
 
         private static bool Contains(string text, string part) =>
             text != null && !string.IsNullOrEmpty(part) && text.Contains(part, StringComparison.OrdinalIgnoreCase);

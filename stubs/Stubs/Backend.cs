@@ -114,6 +114,7 @@ public class DeviceData
     public double Latitude { get; set; }
     public double Longitude { get; set; }
     public bool CanDial { get; set; }
+    public bool LocationOn { get; set; } = true;
     public bool FingerprintAvailable { get; set; }
     public bool FingerprintAccepts { get; set; }
     public List<PlaceData> Places { get; set; } = new();
@@ -138,6 +139,7 @@ public class AppStatusData
 public class RoadsideData
 {
     public int EtaMinutes { get; set; }
+    public bool Unavailable { get; set; }
     public int NextCallId { get; set; }
     public List<RoadsideRequestData> Requests { get; set; } = new();
 }

@@ -12,6 +12,11 @@ internal sealed class RoadSideService : IRoadSideService
     public Task<ValueResponse<RoadSideCustomerResponseModel>> SubmitCustomerRequest(NsdCustomerServiceRequest request)
     {
         var roadside = Backend.Current.Data.Roadside;
+        if (roadside.Unavailable)
+        {
+            return Reply.Fail<ValueResponse<RoadSideCustomerResponseModel>>("Roadside dispatch is unavailable right now.");
+        }
+
         lock (roadside)
         {
             var call = new RoadsideRequestData { CallIDX = (roadside.NextCallId++).ToString(), RequestedAt = DateTime.Now, Request = Backend.Copy(request) };

@@ -34,7 +34,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Helpers
 
             var user = await App.Services.GetService<StateManagerContainer>().Session.GetAsync<AuthenticatedUserModel>("User");
             var response = await App.Services.GetService<IPolicyService>().GetPoliciesAsync(user);
-            return response?.Items?.Where(p => p.PolicyNumber == policy.PolicyNumber).ToList() ?? new() { policy };
+            return response?.Items?.Where(p => p.GetRootPolicyNumber() == policy.GetRootPolicyNumber()).ToList() ?? new() { policy };
         }
     }
 }

@@ -106,7 +106,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
                 return;
             }
 
-            // Terms of one policy share its number; Term tells the current from the renewal.
+            // Terms of one policy share its root number; Term tells the current from the renewal.
             var terms = await PolicyHelpers.GetTermsAsync(Policy);
             CurrentTerm = terms.FirstOrDefault(t => t.Term == PolicyTerm.Current) ?? Policy;
             RenewalTerm = terms.FirstOrDefault(t => t.Term == PolicyTerm.Renewal);

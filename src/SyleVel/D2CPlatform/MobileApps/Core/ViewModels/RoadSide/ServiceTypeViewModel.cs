@@ -8,8 +8,8 @@ using ReactiveUI;
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide;
 
 /// <summary>
-/// Chooses the roadside service for the request in NavModel.Data (codes: "LDT" tow, "FT" flat
-/// tire, "JS" jump start, "LO" lockout, "FD" fuel, "FB" battery) and opens the location map.
+/// Chooses the roadside service for the request in NavModel.Data (codes: "LDT" tow, "FB" flatbed
+/// tow, "FT" flat tire, "JS" jump start, "LO" lockout, "FD" fuel) and opens the location map.
 /// </summary>
 public class ServiceTypeViewModel : PolicyBaseViewModel
 {

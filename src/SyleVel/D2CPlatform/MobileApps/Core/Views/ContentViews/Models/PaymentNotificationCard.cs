@@ -24,7 +24,7 @@ public class PaymentNotificationCard : NotificationCardModel
 
     /// <summary>
     /// Fills the card from the signed-in user's default policy. False when no card applies: no
-    /// policy or billing, or a reinstatement the policy is not eligible for.
+    /// policy or billing, a policy shown as paid in full, or a reinstatement the policy is not eligible for.
     /// </summary>
     internal async Task<bool> LoadAsync()
     {
@@ -32,7 +32,7 @@ public class PaymentNotificationCard : NotificationCardModel
         var terms = await PolicyHelpers.GetTermsAsync(policy);
         var current = terms.FirstOrDefault(t => t.Term == PolicyTerm.Current) ?? policy;
         var renewal = terms.FirstOrDefault(t => t.Term == PolicyTerm.Renewal);
-        if (current is null)
+        if (current is null || current.Flags?.ShowAsPaidInFull == true)
         {
             return false;
         }
