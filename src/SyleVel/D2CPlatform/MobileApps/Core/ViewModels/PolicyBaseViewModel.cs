@@ -4,11 +4,9 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Messaging;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
-using SyleVel.D2CPlatform.MobileApps.Core.Constants;
 using SyleVel.D2CPlatform.MobileApps.Core.Factories;
 using SyleVel.D2CPlatform.MobileApps.Core.Helpers;
 using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
-using SyleVel.D2CPlatform.MobileApps.Core.Resources;
 using SyleVel.D2CPlatform.MobileApps.Core.Services;
 using SyleVel.D2CPlatform.MobileApps.Core.Views.ContentViews.Models;
 using SyleVel.D2CPlatform.Models.Enums;
@@ -146,27 +144,11 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
         }
 
         /// <summary>
-        /// Whether the term has an ID card. Unless the page handles the denial itself (isPageCheck),
-        /// the user is told in a popup.
+        /// Whether the term has an ID card; a page that checks (isPageCheck) handles a denial itself.
         /// </summary>
-        public async Task<bool> IsIdCardAllowed(PolicyModel term, bool isPageCheck = false)
+        public Task<bool> IsIdCardAllowed(PolicyModel term, bool isPageCheck = false)
         {
-            var allowed = _idCardService.PolicyAllowsIDCard(term);
-            if (!allowed && !isPageCheck)
-            {
-                await _popupHelper.ShowPopup(new PopUpConfigModel
-                {
-                    Title = "ID card unavailable",
-                    Description = "An ID card is not available for this policy.",
-                    DescriptionTextType = Microsoft.Maui.TextType.Text,
-                    ButtonMode = PopUpButtonMode.OneButton,
-                    AcceptAction = _popupHelper.HidePopup,
-                    AcceptButtonTitle = AppResources.PageContentWordOK,
-                    AllowBackgroundTapToClose = true
-                });
-            }
-
-            return allowed;
+            return Task.FromResult(_idCardService.PolicyAllowsIDCard(term));
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using System.Globalization;
 using Microsoft.Extensions.DependencyInjection;
 using SyleVel.D2CPlatform.Maui;
 using SyleVel.D2CPlatform.MobileApps.Core.Helpers;
@@ -14,8 +13,6 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Views.ContentViews.Models;
 /// </summary>
 public class PaymentNotificationCard : NotificationCardModel
 {
-    private static readonly CultureInfo UsCulture = CultureInfo.GetCultureInfo("en-US");
-
     public PaymentNotificationCard()
     {
         CardType = NotificationType.PaymentDue;
@@ -45,14 +42,14 @@ public class PaymentNotificationCard : NotificationCardModel
 
         if (reinstatement?.AmountDueToReinstate > 0)
         {
-            Title = reinstatement.AmountDueToReinstate.ToString("C2", UsCulture);
+            Title = reinstatement.AmountDueToReinstate.ToString("C2");
             SubHeader = "Amount due to reinstate";
             Description = "Make a payment to reinstate your policy.";
             ButtonTitle = "Reinstate Now";
         }
         else if (current.BillingDetails is { } billing)
         {
-            Title = (billing.AmountDue ?? 0).ToString("C2", UsCulture);
+            Title = (billing.AmountDue ?? 0).ToString("C2");
             SubHeader = "Payment due";
             Description = billing.AmountDueDate is { } due ? $"Due {due:MM/dd/yyyy}" : string.Empty;
             ButtonTitle = "Pay Now";
