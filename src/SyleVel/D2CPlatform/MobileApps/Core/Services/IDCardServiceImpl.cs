@@ -31,8 +31,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Services
 
         public async Task HandleIDCardClick(PolicyModel term)
         {
-            var response = await _documentsService.GetIdCardPdfAsync(term.PolicyNumber);
-            if (response?.Successful != true || response.Value == null)
+            var path = await DownloadIdCard(_documentsService, term);
+            if (path == null)
             {
                 await _popUpHelper.ShowPopup(new PopUpConfigModel
                 {
@@ -45,8 +45,18 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Services
                 return;
             }
 
-            var path = await FileService.WritePdf($"IDCard_{term.PolicyNumber}.pdf", response.Value);
             await FileService.OpenPdf(path, "ID Card");
+        }
+
+        /// <summary>
+        /// Saves the term's ID card PDF in the app folder; its path, or null when there is none.
+        /// </summary>
+        internal static async Task<string> DownloadIdCard(IDocumentsService documentsService, PolicyModel term)
+        {
+            var response = await documentsService.GetIdCardPdfAsync(term.PolicyNumber);
+            return response?.Successful == true && response.Value != null
+                ? await FileService.WritePdf($"IDCard_{term.PolicyNumber}.pdf", response.Value)
+                : null;
         }
     }
 }

@@ -164,11 +164,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
         /// </summary>
         public async Task StartIDCardDownLoad(PolicyModel term)
         {
-            var response = await Service<IDocumentsService>().GetIdCardPdfAsync(term.PolicyNumber);
-            if (response?.Successful == true)
-            {
-                await FileService.WritePdf($"IDCard_{term.PolicyNumber}.pdf", response.Value);
-            }
+            await IDCardServiceImpl.DownloadIdCard(Service<IDocumentsService>(), term);
         }
     }
 }
