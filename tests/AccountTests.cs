@@ -58,6 +58,7 @@ public class AccountTests
         var notice = phone.Vm<GeneralAppStatusNotificationViewModel>();
         Assert.Contains("Direct Auto is unavailable right now. Please try again later.", phone.Texts);
         Assert.DoesNotContain("A new version of the app is available.", phone.Texts);
+        Assert.False(notice.ShowAppUpdateNotification || notice.ShowAppUpdateNotRequiredNotification);
         phone.Tap(notice.NavigateToSiteCommand).Tap(notice.NavigateToEServiceCommand);
         Assert.Contains("[phone] open https://play.google.example/store/apps/directauto", phone.Printed);
         Assert.Contains("[phone] open https://eservice.directauto.example/", phone.Printed);
@@ -65,7 +66,6 @@ public class AccountTests
     }
 
     [Theory]
-    [InlineData(true, "1.0.0", "1.0.0", false, false)]
     [InlineData(false, "2.0.0", "2.0.0", true, false)]
     [InlineData(false, "1.0.0", "1.1.0", true, true)]
     public void AppStatusReasonSetsTheUpdateFlags(bool down, string minimum, string latest, bool update, bool notRequired)
@@ -95,21 +95,10 @@ public class AccountTests
         Accept(phone).Vm<ContactClaimsViewModel>();
     }
 
-    [Fact]
-    public void ContactUsShowsTheAgentForAnAgencyPolicy()
-    {
-        var phone = Menu(Phone.Start("Brand=JALTARIX").SignIn(), MenuPageTypes.ContactUs);
-        var contact = phone.Vm<ContactUsViewModel>();
-        Assert.Equal("Pat Agent", contact.AgentDetails.Name);
-        Assert.True(contact.ShouldDisplayAgentViewControl);
-        Assert.False(contact.ShouldDisplay);
-        phone.Tap(contact.CallCommand, contact.AgentDetails.PhoneNumber);
-        Assert.Contains("[phone] dial 217-555-0142", phone.Printed);
-    }
-
     [Theory]
     [InlineData("DirectAuto", "PPA", Channel.Agency, true, false, false)]
     [InlineData("Encompass", "PPA", Channel.Agency, true, false, false)]
+    [InlineData("JALTARIX", "PPA", Channel.Agency, true, true, false)]
     [InlineData("JALTARIX360", "CV", Channel.Agency, true, false, true)]
     [InlineData("JALTARIX", "PPA", Channel.DirectToConsumer, true, false, true)]
     [InlineData("JALTARIX", "CV", Channel.DirectToConsumer, true, true, true)]
@@ -125,6 +114,9 @@ public class AccountTests
         Assert.Equal(general, contact.ShouldDisplay);
         Assert.Equal(brand.StartsWith("JALTARIX") ? "Pat Agent" : null, contact.AgentDetails?.Name);
         Assert.Equal(brand == "Encompass", contact.ShowConfDialog);
+        Assert.Equal(agentView, phone.Texts.Contains("200 Main St\nSuite 4\nSpringfield, IL 62701"));
+        phone.Tap(contact.CallCommand, contact.AgentDetails?.PhoneNumber);
+        Assert.Equal(brand.StartsWith("JALTARIX"), phone.Printed.Contains("[phone] dial 217-555-0142"));
     }
 
     [Fact]

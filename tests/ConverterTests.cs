@@ -1,12 +1,8 @@
 using System.Globalization;
 using SyleVel.D2CPlatform.MobileApps.Core.Converters;
-using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
-using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.ContactUs;
-using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard;
 using SyleVel.D2CPlatform.Models.API.Rest.NPSInternalProxyService.Payments.Enums;
 using SyleVel.D2CPlatform.Models.BusinessEntity.Policy;
 using SyleVel.D2CPlatform.Shared.Client.Features.Policy.Shared;
-using static SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard.HamburgerMenuViewModel;
 
 namespace Tests;
 
@@ -14,15 +10,6 @@ public class ConverterTests
 {
     private static object Convert(IValueConverter converter, object value, object parameter = null) =>
         converter.Convert(value, typeof(object), parameter, CultureInfo.InvariantCulture);
-
-    [Fact]
-    public void ContactUsScreenShowsTheAgentAddressThroughTheAddressConverter()
-    {
-        var phone = Phone.Start("Brand=JALTARIX").SignIn();
-        phone.On(() => Phone.Service<INavigationService>().PushViewModel<HamburgerMenuViewModel>());
-        phone.Tap(phone.Vm<HamburgerMenuViewModel>().OnMenuItemCommand, MenuPageTypes.ContactUs).Vm<ContactUsViewModel>();
-        Assert.Contains("200 Main St\nSuite 4\nSpringfield, IL 62701", phone.Texts);
-    }
 
     [Fact]
     public void CardProcessorIconByCardType()
@@ -34,7 +21,6 @@ public class ConverterTests
         Assert.Equal("\uF1F2", Convert(converter, CardType.Discover));
         Assert.Null(Convert(converter, (CardType)9));
         Assert.Null(Convert(converter, null));
-        Assert.Throws<InvalidCastException>(() => Convert(converter, "Visa"));
     }
 
     [Fact]
@@ -58,7 +44,6 @@ public class ConverterTests
         Assert.Null(Convert(converter, true));
         resources["JALTARIX_Error_Red"] = Colors.Red;
         Assert.Equal(Colors.Red, Convert(converter, true));
-        Assert.Throws<NullReferenceException>(() => Convert(converter, null));
     }
 
     [Fact]

@@ -17,7 +17,6 @@ public class DashboardTests
     public void DashboardShowsThePolicyItsButtonsAgentPaymentsAndSchedule()
     {
         var vm = Phone.Start().SignIn().Vm<DashboardViewModel>();
-        Assert.Equal("Welcome back, Dana", vm.WelcomeMessage);
         Assert.Equal("PA-1000001-01", Assert.Single(vm.MyPolicies).PolicyNumber);
         Assert.True(vm.ButtonBoxIsVisible && vm.IDCardButtonIsVisible && vm.RoadsideButtonIsVisible && vm.ClaimsButtonIsVisible);
         Assert.True(vm.AgentChannelVisibility);

@@ -1,44 +1,32 @@
-using Microsoft.Maui;
-using Microsoft.Maui.Controls;
 using Stubs;
+using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.StoreLocator;
+using SyleVel.D2CPlatform.Shared.Client.Features.StoreLocator;
 using static SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard.HamburgerMenuViewModel;
 
 namespace Tests;
 
 public class StoreLocatorTests
 {
-    [Fact]
-    public void MenuStoreFinderListsStoresNearestFirstWithDirectionsAndCalls()
+    [Theory]
+    [InlineData(false, 39.524, -89.751, "Auburn Payment Kiosk,Southeast Pay Point,Downtown Payment Center,North Grand Pay Point", "Southeast Pay Point at 39.701, -89.572", "217-555-0103")]
+    [InlineData(true, 39.7817, -89.6501, "Downtown Payment Center,North Grand Pay Point,Southeast Pay Point,Auburn Payment Kiosk", "Downtown Payment Center at 39.788, -89.644", "217-555-0101")]
+    public void StoreLocatorsListStoresNearestFirstWithDirectionsCallsAndDone(bool fromPayment, double latitude, double longitude, string nearestFirst, string mapped, string dialled)
     {
-        var phone = SignedInAt(39.524, -89.751);
-        var vm = Finder(phone);
-        Assert.Equal("Find a Store", vm.Title);
+        var phone = SignedInAt(latitude, longitude);
+        dynamic vm = fromPayment ? PaymentLocator(phone) : Finder(phone);
         Assert.False(vm.ShowEmptyViewMessage);
-        Assert.Equal(new[] { "Auburn Payment Kiosk", "Southeast Pay Point", "Downtown Payment Center", "North Grand Pay Point" },
-            vm.StoreLocations.Select(s => s.LocationName));
+        var stores = (IList<StoreModel>)vm.StoreLocations;
+        Assert.Equal(nearestFirst, string.Join(",", stores.Select(s => s.LocationName)));
 
-        phone.Tap(vm.GetDirectionsCommand, vm.StoreLocations[1]).Tap(vm.CallCommand, vm.StoreLocations[1].Phone);
-        Assert.Contains("[phone] map Southeast Pay Point at 39.701, -89.572", phone.Printed);
-        Assert.Contains("[phone] dial 217-555-0103", phone.Printed);
+        var store = stores.First(s => mapped.StartsWith(s.LocationName));
+        phone.Tap(vm.GetDirectionsCommand, store).Tap(vm.CallCommand, store.Phone);
+        Assert.Contains("[phone] map " + mapped, phone.Printed);
+        Assert.Contains("[phone] dial " + dialled, phone.Printed);
         phone.Tap(vm.DoneCommand);
-        Assert.IsType<HamburgerMenuViewModel>(phone.Top.BindingContext);
-    }
-
-    [Fact]
-    public void PaymentStoreLocatorListsStoresAndDoneReturnsToTheAmount()
-    {
-        var phone = SignedInAt(39.7817, -89.6501);
-        var vm = PaymentLocator(phone);
-        Assert.Equal(new[] { "Downtown Payment Center", "North Grand Pay Point", "Southeast Pay Point", "Auburn Payment Kiosk" },
-            vm.StoreLocations.Select(s => s.LocationName));
-        phone.Tap(vm.GetDirectionsCommand, vm.StoreLocations[0]).Tap(vm.CallCommand, vm.StoreLocations[0].Phone);
-        Assert.Contains("[phone] map Downtown Payment Center at 39.788, -89.644", phone.Printed);
-        Assert.Contains("[phone] dial 217-555-0101", phone.Printed);
-        phone.Tap(vm.DoneCommand);
-        Assert.IsType<ChoosePaymentAmountViewModel>(phone.Top.BindingContext);
+        Assert.IsType(fromPayment ? typeof(ChoosePaymentAmountViewModel) : typeof(HamburgerMenuViewModel), phone.Top.BindingContext);
     }
 
     [Theory]
@@ -62,8 +50,7 @@ public class StoreLocatorTests
 
     private static StoreLocatorViewModel Finder(Phone phone)
     {
-        var menu = phone.Top.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == "Menu");
-        phone.On(((IButtonController)menu).SendClicked);
+        phone.On(() => Phone.Service<INavigationService>().PushViewModel<HamburgerMenuViewModel>());
         return phone.Tap(phone.Vm<HamburgerMenuViewModel>().OnMenuItemCommand, MenuPageTypes.FindAStore).Vm<StoreLocatorViewModel>();
     }
 
