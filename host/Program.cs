@@ -45,6 +45,7 @@ while (true)
     {
         ("tap", Button button) => Done(button.SendClicked),
         ("tap", View item) when item.GestureRecognizers.OfType<TapGestureRecognizer>().Any() => Done(() => sendTapped.Invoke(item.GestureRecognizers.OfType<TapGestureRecognizer>().First(), new object[] { item, null })),
+        ("tap", RadioButton radio) => Done(() => radio.IsChecked = true),
         ("type", Entry entry) => Done(() => entry.Text = words.Length > 2 ? words[2] : ""),
         ("toggle", Switch toggle) => Done(() => toggle.IsToggled = !toggle.IsToggled),
         ("back", _) => Back(),
@@ -92,6 +93,9 @@ void Walk(IVisualTreeElement element)
         case Entry entry:
             var text = entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text;
             Console.WriteLine($"  [{Add(entry)}] entry: {(string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(entry.Placeholder) ? $"({entry.Placeholder})" : text)}");
+            return;
+        case RadioButton radio:
+            Console.WriteLine($"  [{Add(radio)}] ({(radio.IsChecked ? "x" : " ")}) {radio.Content}");
             return;
         case Switch toggle:
             Console.WriteLine($"  [{Add(toggle)}] switch {(toggle.IsToggled ? "on" : "off")}");

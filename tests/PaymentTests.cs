@@ -115,7 +115,7 @@ public class PaymentTests
         var vm = phone.Vm<ChoosePaymentAmountViewModel>();
         Assert.True(vm.ShowCurrentAndRenewalPaymentOption);
         Assert.Equal(272.25m, vm.CurrentAndRenewalAmt);
-        phone.On(() => (vm.AmountDueChecked, vm.CurrentAndRenewalChecked) = (false, true)).Tap(vm.SubmitPaymentCommand);
+        phone.On(() => vm.CurrentAndRenewalChecked = true).Tap(vm.SubmitPaymentCommand);
         Assert.Equal(272.25m, PaymentState().Amount);
     }
 
@@ -128,7 +128,7 @@ public class PaymentTests
     {
         var phone = PayNow();
         var vm = phone.Vm<ChoosePaymentAmountViewModel>();
-        phone.On(() => (vm.AmountDueChecked, vm.OtherAmountChecked, vm.OtherAmount) = (false, true, decimal.Parse(amount)));
+        phone.On(() => (vm.OtherAmountChecked, vm.OtherAmount) = (true, decimal.Parse(amount)));
         Assert.Equal(warning, vm.DisplayLessThanFullAmountWarning);
         Assert.Equal(restricted, vm.IsRestrictOtherAmount);
         phone.Tap(vm.SubmitPaymentCommand);
