@@ -204,6 +204,7 @@ public class PaymentTests
         });
         var vm = phone.Vm<ChoosePaymentMethodViewModel>();
         Assert.Equal(shown, Shown(vm));
+        Assert.Equal(shown.Count(c => c == '*'), phone.Texts.Count(t => t == "Default"));
         // Next needs a selection, unless every card has expired (then none is the default).
         Assert.Equal(!shown.Contains('*'), ((ICommand)vm.NextCommand).CanExecute(null));
     }
