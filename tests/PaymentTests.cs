@@ -59,15 +59,23 @@ public class PaymentTests
     }
 
     [Fact]
-    public void RemovingAutomaticPaymentsTellsThePaymentsScreen()
+    public void ChangingTheMethodConfirmsAndRemovingAutomaticPaymentsTellsThePaymentsScreen()
     {
         var phone = Phone.Start();
-        Backend.Current.Policy("PA-1000001").Terms.ForEach(t => (t.Flags.IsEnrolledInAutoPay, t.BillingDetails.PaymentMethod) = (true, "EFTCreditCard"));
+        var data = Backend.Current.Policy("PA-1000001");
+        data.Terms.ForEach(t => (t.Flags.IsEnrolledInAutoPay, t.BillingDetails.PaymentMethod, t.BillingDetails.AutoPayMethod) = (true, "EFTCreditCard", data.PaymentMethods[0]));
         var vm = phone.SignIn().Tap(phone.Vm<DashboardViewModel>().ViewAllPaymentsCommand).Vm<AutomaticPaymentsViewModel>();
         Assert.True(vm.IsAutomaticPayment);
         Assert.False(vm.EnrollNowIsVisible);
         var manage = phone.Tap(vm.ManageEnrollCommand).Vm<ManageAutomaticPaymentsViewModel>();
         Assert.Equal("EFTCreditCard", manage.PaymentMethodText);
+        Assert.Equal("1111", manage.SelectedPaymentMethod.LastFour);
+        var done = phone.Tap(manage.PaymentSelectedCommand, manage.PaymentMethods[1]).Tap(manage.ConfirmCommand).Vm<AutomaticConfirmationViewModel>();
+        Assert.Equal("Automatic Payment method has been successfully updated.", done.ConfirmationMessage);
+        phone.Tap(done.OnDoneCommand);
+        Assert.Same(vm, phone.Top.BindingContext);
+        Assert.Contains("Paid with the method ending 6789", phone.Texts);
+        manage = phone.Tap(vm.ManageEnrollCommand).Vm<ManageAutomaticPaymentsViewModel>();
         phone.Tap(manage.RemoveAutoPayCommand);
         Assert.Same(vm, phone.Top.BindingContext);
         Assert.True(vm.IsRemoveAutoPayCompleted);
@@ -76,18 +84,22 @@ public class PaymentTests
     }
 
     [Fact]
-    public void EnrollingConfirmsAndDoneReturnsToTheDashboard()
+    public void EnrollingWithAChosenMethodConfirmsAndDoneReturnsToAutomaticPayments()
     {
         var phone = Phone.Start();
         Backend.Current.Policy("PA-1000001").Terms[0].BillingDetails.MinimumAmountDue = 0;
-        phone.SignIn().Tap(phone.Vm<DashboardViewModel>().ViewAllPaymentsCommand);
-        var vm = phone.Tap(phone.Vm<AutomaticPaymentsViewModel>().EnrollNowCommand).Vm<AutomaticConfirmationViewModel>();
+        var payments = phone.SignIn().Tap(phone.Vm<DashboardViewModel>().ViewAllPaymentsCommand).Vm<AutomaticPaymentsViewModel>();
+        var setup = phone.Tap(payments.EnrollNowCommand).Vm<ManageAutomaticPaymentsViewModel>();
+        Assert.Equal(new[] { "1111", "6789" }, setup.PaymentMethods.Select(m => m.LastFour));
+        var vm = phone.Tap(setup.PaymentSelectedCommand, setup.PaymentMethods[1]).Tap(setup.ConfirmCommand).Vm<AutomaticConfirmationViewModel>();
         Assert.Equal("Automatic Payment enrollment has been completed successfully!", vm.ConfirmationMessage);
         var term = Backend.Current.Policy("PA-1000001").Terms[0];
         Assert.True(term.Flags.IsEnrolledInAutoPay);
-        Assert.Equal("EFTCreditCard", term.BillingDetails.PaymentMethod);
+        Assert.Equal("EFTCheckingSavings", term.BillingDetails.PaymentMethod);
         phone.Tap(vm.OnDoneCommand);
-        Assert.IsType<DashboardViewModel>(Assert.Single(phone.Stack).BindingContext);
+        Assert.Same(payments, phone.Top.BindingContext);
+        Assert.True(payments.IsAutomaticPayment);
+        Assert.Contains("Paid with the method ending 6789", phone.Texts);
     }
 
     [Fact]

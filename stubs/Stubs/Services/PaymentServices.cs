@@ -73,11 +73,11 @@ internal sealed class PaymentMethodsService : IPaymentMethodsService
 internal sealed class AutoPayService : IAutoPayService
 {
     public Task<GenericResponse> EnrollAsync(PolicyModel policy, PaymentMethodModel method) =>
-        Set(policy, true, method?.Type == "bank" ? "EFTCheckingSavings" : "EFTCreditCard");
+        Set(policy, true, method?.Type == "bank" ? "EFTCheckingSavings" : "EFTCreditCard", method);
 
-    public Task<GenericResponse> RemoveAsync(PolicyModel policy) => Set(policy, false, null);
+    public Task<GenericResponse> RemoveAsync(PolicyModel policy) => Set(policy, false, null, null);
 
-    private static Task<GenericResponse> Set(PolicyModel policy, bool enrolled, string paymentMethod)
+    private static Task<GenericResponse> Set(PolicyModel policy, bool enrolled, string paymentMethod, PaymentMethodModel method)
     {
         var data = Backend.Current.Policy(policy?.PolicyNumber);
         if (data == null)
@@ -91,6 +91,7 @@ internal sealed class AutoPayService : IAutoPayService
             {
                 term.Flags.IsEnrolledInAutoPay = enrolled;
                 term.BillingDetails.PaymentMethod = paymentMethod ?? data.ManualPaymentMethod;
+                term.BillingDetails.AutoPayMethod = Backend.Copy(method);
             }
         }
 

@@ -5,30 +5,27 @@ using SyleVel.D2CPlatform.MobileApps.Core.Helpers;
 using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
 using SyleVel.D2CPlatform.MobileApps.Core.Resources;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments;
-using SyleVel.D2CPlatform.Shared.Client.Features.Payments.AutoPay;
 using SyleVel.D2CPlatform.Shared.Client.Features.Payments.Methods;
 using SyleVel.D2CPlatform.Shared.Client.Features.Policy.BillingDetails;
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.Services
 {
     /// <summary>
-    /// Autopay enrollment: refused while a balance is outstanding, otherwise made with the default
-    /// saved payment method.
+    /// Autopay enrollment: refused while a balance is outstanding or no saved payment method is valid,
+    /// otherwise the setup screen opens to choose the method.
     /// </summary>
     public class AutoPayEnrollmentValidationService : IAutoPayEnrollmentValidationService
     {
         private readonly IServiceOrchestrator _serviceOrchestrator;
         private readonly IPaymentMethodsService _paymentMethodsService;
-        private readonly IAutoPayService _autoPayService;
         private readonly IPopUpHelper _popUpHelper;
         private readonly INavigationService _navigationService;
 
         public AutoPayEnrollmentValidationService(IServiceOrchestrator serviceOrchestrator, IPaymentMethodsService paymentMethodsService,
-            IAutoPayService autoPayService, IPopUpHelper popUpHelper, INavigationService navigationService)
+            IPopUpHelper popUpHelper, INavigationService navigationService)
         {
             _serviceOrchestrator = serviceOrchestrator;
             _paymentMethodsService = paymentMethodsService;
-            _autoPayService = autoPayService;
             _popUpHelper = popUpHelper;
             _navigationService = navigationService;
         }
@@ -50,15 +47,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Services
                 return;
             }
 
-            var response = await _autoPayService.EnrollAsync(policy, method);
-            if (response?.Successful != true)
-            {
-                await Notify(AppResources.UnexpectedErrorOccured, response?.Messages?.FirstOrDefault());
-                return;
-            }
-
-            await _serviceOrchestrator.RefreshPolicyDataById(policy.PolicyId);
-            await _navigationService.PushViewModel<AutomaticConfirmationViewModel>(new NavModel { Data = true });
+            await _navigationService.PushViewModel<ManageAutomaticPaymentsViewModel>(new NavModel { Policy = policy });
         }
 
         private Task Notify(string title, string description) => _popUpHelper.ShowPopup(new PopUpConfigModel
