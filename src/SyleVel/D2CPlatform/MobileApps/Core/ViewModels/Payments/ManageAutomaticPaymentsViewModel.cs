@@ -48,18 +48,12 @@ public class ManageAutomaticPaymentsViewModel : PolicyBaseViewModel
         PaymentMethodText = (Policy?.BillingDetails ?? BillingDetails)?.PaymentMethod;
         var methods = await Service<IPaymentMethodsService>().GetSavedPaymentMethodsAsync(Policy?.GetRootPolicyNumber());
         PaymentMethods = methods?.Items?.Where(m => m.IsExpired != true).ToList();
-        SelectedPaymentMethod = PaymentMethods?.FirstOrDefault(m => m.Equals(Policy?.BillingDetails?.AutoPayMethod));
+        SelectedPaymentMethod = PaymentMethods?.FirstOrDefault(m => m.Equals(Policy?.BillingDetails?.AutoPayMethod))
+            ?? PaymentMethods?.FirstOrDefault(m => m.SetAsDefault) ?? PaymentMethods?.FirstOrDefault();
     }
 
     private async Task ConfirmAsync()
     {
-        if (SelectedPaymentMethod is null)
-        {
-            AlertMessage = "Choose a payment method.";
-            ShowAlertMessage = true;
-            return;
-        }
-
         // Enrolling again with another method changes the method of an existing enrollment.
         var response = await Service<IAutoPayService>().EnrollAsync(Policy, SelectedPaymentMethod);
         if (response?.Successful != true)
