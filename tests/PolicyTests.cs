@@ -1,5 +1,4 @@
 using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
-using SyleVel.D2CPlatform.MobileApps.Core.Services;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Authentication.Login;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Policies;
@@ -34,16 +33,13 @@ public class PolicyTests
         var list = Back(phone).Tap(details.DocumentsCommand).Vm<PolicyDocumentListViewModel>();
         Assert.Equal(["Declarations Page", "Policy Contract", "Renewal Offer"], list.Documents.Select(d => d.Name));
 
-        // The document screen asks for storage permission first, which the headless phone cannot answer;
-        // the PDF it then shows is made and saved through the app's file service.
-        var files = Phone.Service<IFileService>();
-        string path = null;
-        phone.On(async () => path = await files.SetPolicyDocPdfValue(list.Documents[0], false, details.Policy));
-        var pdf = File.ReadAllText(path);
+        var document = phone.Tap(list.PolicyDocumentCommand, list.Documents[0]).Vm<PolicyDocumentViewModel>();
+        Assert.Contains(document.PDF_Path, phone.Texts);
+        var pdf = File.ReadAllText(document.PDF_Path);
         Assert.StartsWith("%PDF", pdf);
         Assert.Contains("(Declarations Page) Tj", pdf);
-        phone.On(() => files.SaveAndOpenPolicyDocument(list.Documents[0], false));
-        Assert.Contains($"[phone] open file {path}", phone.Printed);
+        phone.Tap(document.SaveDocumentCommand);
+        Assert.Contains($"[phone] open file {document.PDF_Path}", phone.Printed);
     }
 
     [Fact]

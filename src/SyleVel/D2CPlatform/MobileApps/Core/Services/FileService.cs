@@ -25,8 +25,16 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Services
 
         public async Task<PermissionStatus> CheckPermissions<TPermission>() where TPermission : Permissions.BasePermission, new()
         {
-            var status = await Permissions.CheckStatusAsync<TPermission>();
-            return status == PermissionStatus.Granted ? status : await Permissions.RequestAsync<TPermission>();
+            try
+            {
+                var status = await Permissions.CheckStatusAsync<TPermission>();
+                return status == PermissionStatus.Granted ? status : await Permissions.RequestAsync<TPermission>();
+            }
+            catch (NotImplementedException)
+            {
+                // No platform permission model (MAUI's NotImplementedInReferenceAssemblyException): nothing to ask.
+                return PermissionStatus.Granted;
+            }
         }
 
         public async Task<string> SetPolicyDocPdfValue(PolicyDocumentModel document, bool isContractDoc, IPolicy policyTerm)
