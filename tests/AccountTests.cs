@@ -39,7 +39,6 @@ public class AccountTests
 
         phone.Tap(list.NotificationDetailCommand, list.Notifications[1]);
         Assert.Same(list, phone.Top.BindingContext);
-        list.Notifications[2].GoToDetail = false;
         phone.Tap(list.NotificationDetailCommand, list.Notifications[2]);
         Assert.Contains("[phone] open https://www.brand.example/roadside", phone.Printed);
         Assert.Same(list, phone.Top.BindingContext);

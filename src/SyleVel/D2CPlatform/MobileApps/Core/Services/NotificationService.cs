@@ -86,6 +86,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Services
             Message = item.Message,
             Url = item.Url,
             CTATitle = item.CtaTitle,
+            GoToDetail = item.GoToDetail,
             CTA = string.IsNullOrEmpty(item.Url) ? null : () => _essentials.OpenBrowser(new Uri(item.Url))
         };
     }

@@ -13,4 +13,5 @@ public class NotificationItemModel
     public string Message { get; set; }
     public string Url { get; set; }
     public string CtaTitle { get; set; }
+    public bool GoToDetail { get; set; } = true;
 }
