@@ -183,6 +183,11 @@ public class AccountTests
 
         phone.On(() => security.IsBiometricsToggled = true);
         Assert.True(security.IsBiometricsToggled && Stored());
+        var prompts = phone.Printed.Split("[phone] fingerprint").Length;
+        phone.On(() => Phone.Service<INavigationService>().PopViewModel()).Tap(settings.OnMenuItemCommand, settings.MenuItems.Single());
+        security = phone.Vm<SecurityViewModel>();
+        Assert.True(security.IsBiometricsToggled);
+        Assert.Equal(prompts, phone.Printed.Split("[phone] fingerprint").Length);
         phone.On(() => security.IsBiometricsToggled = false);
         Backend.Current.Device.FingerprintAccepts = false;
         phone.On(() => security.IsBiometricsToggled = true);

@@ -100,6 +100,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Security
         public override async Task Init(NavModel initData)
         {
             await base.Init(initData);
+            PageState = LayoutState.Loading;
+            IsBiometricsToggled = await _state.Local.GetAsync<bool>("BiometricEnrollment");
             await SetMenuOptionsAsync();
         }
 
