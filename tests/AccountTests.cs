@@ -221,8 +221,7 @@ public class AccountTests
         phone.On(() => settings.DarkModeApplied = false);
         Assert.Equal(AppTheme.Light, Application.Current.UserAppTheme);
 
-        phone.Tap(settings.OnMenuItemCommand, Tuple.Create("", "", MenuPageTypes.TermsConditions));
-        phone.Tap(settings.OnMenuItemCommand, Tuple.Create("", "", MenuPageTypes.CaliforniaPrivacy));
+        phone.Press("Terms and Conditions").Press("California Privacy Notice");
         Assert.Contains("[phone] open https://www.insurer.example/terms-and-conditions", phone.Printed);
         Assert.Contains("[phone] open https://privacy.insurer.example/ca-notice-at-collection", phone.Printed);
     }

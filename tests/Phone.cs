@@ -70,14 +70,17 @@ public sealed class Phone
     public PopUpConfigModel Popup => Top.BindingContext as PopUpConfigModel;
 
     /// <summary>The visible label texts of the page on top.</summary>
-    public IEnumerable<string> Texts => Labels(Top);
+    public IEnumerable<string> Texts => Visible(Top).OfType<Label>().Select(label => label.Text);
 
-    private static IEnumerable<string> Labels(Element element) => element switch
+    private static IEnumerable<Element> Visible(Element element) => element is VisualElement { IsVisible: false } ? [] :
+        ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>().SelectMany(Visible).Prepend(element);
+
+    /// <summary>Taps the visible button with this text on the page on top, as a finger would.</summary>
+    public Phone Press(string text)
     {
-        VisualElement { IsVisible: false } => [],
-        Label label => [label.Text],
-        _ => ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>().SelectMany(Labels),
-    };
+        var button = Visible(Top).OfType<Button>().Single(b => b.Text == text);
+        return Tap(button.Command, button.CommandParameter);
+    }
 
     public Phone SignIn(string user = "driver", string password = "Passw0rd!") => On(() =>
     {
