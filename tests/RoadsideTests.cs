@@ -17,15 +17,15 @@ public class RoadsideTests
     {
         var phone = Phone.Start(DayOne);
         Backend.Current.Policy("PA-1000001").Terms[0].Vehicles.Add(new() { Type = "CV", Make = "Isuzu", Model = "NPR", Year = 2021 });
-        Roadside(phone.SignIn()).Vm<RoadSideViewModel>();
-        Assert.Equal(new[] { "2020 Ford F-150", "2018 Honda Civic" }, Shown(phone).Where(t => t.StartsWith("20")));
-        Assert.DoesNotContain(Shown(phone), t => t.Contains("policy") || t == "Request Service");
+        var start = Roadside(phone.SignIn()).Vm<RoadSideViewModel>();
+        Assert.Equal(["2020 Ford F-150", "2018 Honda Civic"], start.Vehicles.Select(v => v.FullName));
+        Assert.DoesNotContain(phone.Texts, t => t.Contains("policy"));
 
-        Press(phone, "Call 911");
+        phone.Press("Call 911");
         Assert.Contains("[phone] dial 911", phone.Printed);
-        Press(phone, "Accident Checklist").Vm<AccidentChecklistViewModel>();
+        phone.Press("Accident Checklist").Vm<AccidentChecklistViewModel>();
         phone.On(() => Phone.Service<INavigationService>().PopViewModel());
-        Press(phone, "2018 Honda Civic").Vm<DriverContactInfoViewModel>();
+        phone.Press("2018 Honda Civic").Vm<DriverContactInfoViewModel>();
     }
 
     [Fact]
@@ -41,7 +41,7 @@ public class RoadsideTests
     {
         var contact = ToContactInfo(Phone.Start(DayOne), out var phone);
         Fill(contact, "Dana", "Driver", "(217) 555-0123");
-        var map = Press(phone.Tap(contact.NextCommand), "Jump Start").Vm<RoadSideMapViewModel>();
+        var map = phone.Tap(contact.NextCommand).Press("Jump Start").Vm<RoadSideMapViewModel>();
         Assert.Equal("Current Location", map.LocationText);
         Pick(phone, map.OpenPlaceSearchPage, "Elm Street Auto Repair");
         Assert.Equal("Elm Street Auto Repair", map.LocationText);
@@ -70,10 +70,12 @@ public class RoadsideTests
         phone.Tap(map.ConfirmLocationCommand).Vm<DriverContactInfoViewModel>();
     }
 
-    [Fact]
-    public void TowNeedsADropOffThenContactInfoSubmitsTheRequest()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TowNeedsADropOffThenContactInfoSubmitsTheRequest(bool refused)
     {
-        var drop = ToServiceScreen(Phone.Start(), "Tow", out var phone).Tap(phone.Vm<RoadSideMapViewModel>().ConfirmLocationCommand).Vm<RoadSideDropOffViewModel>();
+        var drop = ToServiceScreen(Phone.Start(backend => backend.Data.Roadside.Unavailable = refused), "Tow", out var phone).Tap(phone.Vm<RoadSideMapViewModel>().ConfirmLocationCommand).Vm<RoadSideDropOffViewModel>();
         Assert.Equal("Search for a drop-off location", drop.LocationText);
         phone.Tap(drop.ConfirmLocationCommand);
         Assert.Equal("Drop off location field is required.", phone.Popup.Description);
@@ -84,6 +86,10 @@ public class RoadsideTests
         var contact = phone.Tap(drop.ConfirmLocationCommand).Vm<DriverContactInfoViewModel>();
         Fill(contact, "Dana", "Driver", "(217) 555-0123");
         phone.Tap(contact.NextCommand);
+        if (Refused(phone, contact, refused))
+        {
+            return;
+        }
 
         Assert.Equal("Request number: 70001", phone.Vm<RoadSideConfirmDropViewModel>().CallID);
         var sent = Backend.Current.Data.Roadside.Requests.Single().Request;
@@ -92,15 +98,21 @@ public class RoadsideTests
         Assert.Equal(("39.7817", "Dana Driver", "(217) 555-0123"), (sent.ServiceLocation.Latitude, sent.ServiceLocation.Name, sent.ServiceLocation.Phone));
     }
 
-    [Fact]
-    public void FlatbedDropOffSubmitsDirectlyOnDayOne()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void FlatbedDropOffSubmitsDirectlyOnDayOne(bool refused)
     {
-        var contact = ToContactInfo(Phone.Start(DayOne), out var phone);
+        var contact = ToContactInfo(Phone.Start(backend => backend.Data.Roadside.Unavailable = refused, DayOne), out var phone);
         Fill(contact, "Dana", "Driver", "(217) 555-0123");
-        Press(phone.Tap(contact.NextCommand), "Flatbed Tow").Tap(phone.Vm<RoadSideMapViewModel>().ConfirmLocationCommand);
+        phone.Tap(contact.NextCommand).Press("Flatbed Tow").Tap(phone.Vm<RoadSideMapViewModel>().ConfirmLocationCommand);
         var drop = phone.Vm<RoadSideDropOffViewModel>();
         Pick(phone, drop.OpenPlaceSearchPage, "Elm Street Auto Repair");
         phone.Tap(drop.ConfirmLocationCommand);
+        if (Refused(phone, drop, refused))
+        {
+            return;
+        }
 
         Assert.Equal("Request number: 70001", phone.Vm<RoadSideConfirmDropViewModel>().CallID);
         var sent = Backend.Current.Data.Roadside.Requests.Single().Request;
@@ -116,21 +128,6 @@ public class RoadsideTests
     }
 
     [Fact]
-    public void RefusedDropOffRequestShowsTheErrorPopupAndStaysOnTheScreen()
-    {
-        var contact = ToContactInfo(Phone.Start(backend => backend.Data.Roadside.Unavailable = true, DayOne), out var phone);
-        Fill(contact, "Dana", "Driver", "(217) 555-0123");
-        Press(phone.Tap(contact.NextCommand), "Flatbed Tow").Tap(phone.Vm<RoadSideMapViewModel>().ConfirmLocationCommand);
-        var drop = phone.Vm<RoadSideDropOffViewModel>();
-        Pick(phone, drop.OpenPlaceSearchPage, "Elm Street Auto Repair");
-        phone.Tap(drop.ConfirmLocationCommand);
-
-        Assert.Equal("Error Occured", phone.Popup.Title);
-        Assert.Same(drop, phone.Stack[^1].BindingContext);
-        Assert.Empty(Backend.Current.Data.Roadside.Requests);
-    }
-
-    [Fact]
     public void ConfirmationShowsTheCallIdRefreshesTheEtaCallsAndGoesBackToTheDashboard()
     {
         var phone = Phone.Start();
@@ -140,9 +137,9 @@ public class RoadsideTests
         var contact = ToServiceScreen(phone, "Jump Start", out _).Tap(phone.Vm<RoadSideMapViewModel>().ConfirmLocationCommand).Vm<DriverContactInfoViewModel>();
         Fill(contact, "Dana", "Driver", "(217) 555-0123");
         var confirm = phone.Tap(contact.NextCommand).Vm<RoadSideConfirmDropViewModel>();
-        Assert.Equal(new[] { "Request number: 70001", "Estimated arrival: 20 minutes" }, Shown(phone).Skip(1).Take(2));
+        Assert.Equal(["Request number: 70001", "Estimated arrival: 20 minutes"], phone.Texts.Skip(1).Take(2));
         Backend.Current.Data.Roadside.EtaMinutes = 12;
-        Press(phone, "Refresh");
+        phone.Press("Refresh");
         Assert.Equal("Estimated arrival: 12 minutes", confirm.ArrivalTime);
 
         phone.Tap(confirm.CancelCommand);
@@ -164,21 +161,22 @@ public class RoadsideTests
     public void NotSafeOffersA911Call()
     {
         var phone = Roadside(Phone.Start().SignIn());
-        Assert.Equal("Are you in a safe location?", Shown(phone).First());
-        Press(Press(phone, "No"), "Call 911").Vm<RoadSideCall911ViewModel>();
+        Assert.Equal("Are you in a safe location?", phone.Texts.First());
+        phone.Press("No").Press("Call 911").Vm<RoadSideCall911ViewModel>();
         Assert.Contains("[phone] dial 911", phone.Printed);
     }
 
     [Fact]
-    public void QuestionsComeOneAtATimeAndAnAccidentLeadsToTheSafeLocationScreen()
+    public void QuestionsComeOneAtATimeTheKeysQuestionClosesAndAnAccidentLeadsToTheSafeLocationScreen()
     {
         var phone = ToQuestions(Phone.Start());
-        Assert.Equal(new[] { "Was your vehicle in an accident?", "Yes", "No" }, Shown(phone));
-        Press(phone, "No");
-        Assert.Equal(new[] { "Is your vehicle on a highway, in a parking garage or off the road?", "Yes", "No" }, Shown(phone));
-        phone.On(() => Phone.Service<INavigationService>().PopViewModel());
+        Assert.Equal("Was your vehicle in an accident?", Assert.Single(phone.Texts));
+        Assert.Equal("Is your vehicle on a highway, in a parking garage or off the road?", Assert.Single(phone.Press("No").Texts));
+        Assert.Equal("Roadside Assistance", phone.Press("No").Vm<RoadsideFinalQuestionsViewModel>().Title);
+        Assert.Equal("Where are your keys?", Assert.Single(phone.Texts));
+        phone.On(() => Phone.Service<INavigationService>().PopViewModel()).On(() => Phone.Service<INavigationService>().PopViewModel());
 
-        var safe = Press(Press(phone, "Yes"), "Yes").Vm<RoadSideSafeLocationViewModel>();
+        var safe = phone.Press("Yes").Press("Yes").Vm<RoadSideSafeLocationViewModel>();
         Assert.Equal("Your Policy #PA-1000001-01", safe.PolicyTitle);
         phone.Tap(safe.OnCallCommand);
         Assert.Contains("[phone] dial 800-555-0120", phone.Printed);
@@ -205,25 +203,10 @@ public class RoadsideTests
         Assert.Equal(2, phone.Stack.Count);
     }
 
-    [Fact]
-    public void FarDropOffScreenCallsGoesBackOrReturnsToTheDashboard()
-    {
-        var drop = ToServiceScreen(Phone.Start(), "Tow", out var phone).Tap(phone.Vm<RoadSideMapViewModel>().ConfirmLocationCommand).Vm<RoadSideDropOffViewModel>();
-        Pick(phone, drop.OpenPlaceSearchPage, "Jacksonville Tire and Auto");
-        var far = phone.Tap(drop.ConfirmLocationCommand).Vm<RoadSideDropPNonHappyPathViewModel>();
-        Assert.Equal("Your Roadside Policy #RS-2000001", far.PolicyTitle);
-        phone.Tap(far.OnCallCommand);
-        Assert.Contains("[phone] dial 800-555-0130", phone.Printed);
-        phone.Tap(far.OnOkCommand);
-        Assert.Same(drop, phone.Vm<RoadSideDropOffViewModel>());
-        phone.Tap(phone.Tap(drop.ConfirmLocationCommand).Vm<RoadSideDropPNonHappyPathViewModel>().OnCancelCommand).Vm<DashboardViewModel>();
-        Assert.Empty(Backend.Current.Data.Roadside.Requests);
-    }
-
     [Theory]
     [InlineData(14.9, typeof(DriverContactInfoViewModel))]
     [InlineData(15.1, typeof(RoadSideDropPNonHappyPathViewModel))]
-    public void DropOffMoreThan15MilesAwayTakesTheNonHappyPath(double miles, Type next)
+    public void DropOffMoreThan15MilesAwayTakesTheNonHappyPathThatCallsGoesBackOrReturnsToTheDashboard(double miles, Type next)
     {
         var phone = Phone.Start();
         var device = Backend.Current.Device;
@@ -231,6 +214,16 @@ public class RoadsideTests
         var drop = ToServiceScreen(phone, "Tow", out _).Tap(phone.Vm<RoadSideMapViewModel>().ConfirmLocationCommand).Vm<RoadSideDropOffViewModel>();
         Pick(phone, drop.OpenPlaceSearchPage, "Test Garage");
         Assert.IsType(next, phone.Tap(drop.ConfirmLocationCommand).Top.BindingContext);
+        if (phone.Top.BindingContext is RoadSideDropPNonHappyPathViewModel far)
+        {
+            Assert.Equal("Your Roadside Policy #RS-2000001", far.PolicyTitle);
+            phone.Tap(far.OnCallCommand);
+            Assert.Contains("[phone] dial 800-555-0130", phone.Printed);
+            phone.Tap(far.OnOkCommand);
+            Assert.Same(drop, phone.Vm<RoadSideDropOffViewModel>());
+            phone.Tap(phone.Tap(drop.ConfirmLocationCommand).Vm<RoadSideDropPNonHappyPathViewModel>().OnCancelCommand).Vm<DashboardViewModel>();
+            Assert.Empty(Backend.Current.Data.Roadside.Requests);
+        }
     }
 
     [Theory]
@@ -248,25 +241,18 @@ public class RoadsideTests
         Assert.Equal(shown, string.Join("|", new[] { contact.FirstName, contact.LastName, contact.PhoneNumber }.Select(f => f.Errors.FirstOrDefault())));
     }
 
-    [Fact]
-    public void CancelledPolicyShowsTheCancellationMessage()
+    [Theory]
+    [InlineData("lapsed", "11/20/2026", true)]
+    [InlineData("driver", "1/1/2027", false)]
+    public void CancelledOrExpiredPolicyShowsTheMessage(string user, string date, bool vehicles)
     {
         var phone = Phone.Start(DayOne);
         Backend.Current.Policy("PA-1000002").ESignatureStatus.Required = false;
-        var start = Roadside(phone.SignIn("lapsed")).Vm<RoadSideViewModel>();
-        Assert.True(start.ShowPolicyCanceledMessage);
-        Assert.Equal("Your policy was cancelled or expired on 11/20/2026. Roadside assistance is not available.", start.RoadSideCancelledMessage);
-    }
-
-    [Fact]
-    public void ExpiredPolicyShowsTheExpiryMessageAndNoVehicles()
-    {
-        var phone = Phone.Start(DayOne);
         Backend.Current.Policy("PA-1000001").Terms[0].Flags.IsExpired = true;
-        var start = Roadside(phone.SignIn()).Vm<RoadSideViewModel>();
+        var start = Roadside(phone.SignIn(user)).Vm<RoadSideViewModel>();
         Assert.True(start.ShowPolicyCanceledMessage);
-        Assert.Equal("Your policy was cancelled or expired on 1/1/2027. Roadside assistance is not available.", start.RoadSideCancelledMessage);
-        Assert.Null(start.Vehicles);
+        Assert.Equal($"Your policy was cancelled or expired on {date}. Roadside assistance is not available.", start.RoadSideCancelledMessage);
+        Assert.Equal(vehicles, start.Vehicles != null);
     }
 
     [Fact]
@@ -275,8 +261,8 @@ public class RoadsideTests
         var phone = Phone.Start(DayOne);
         Backend.Current.Policy("PA-1000001").Coverages.Ancillary.Clear();
         Roadside(phone.SignIn()).Vm<RoadSideViewModel>();
-        Assert.Contains("Your policy does not include roadside coverage.", Shown(phone));
-        Assert.DoesNotContain("2020 Ford F-150", Shown(phone));
+        Assert.Contains("Your policy does not include roadside coverage.", phone.Texts);
+        Assert.DoesNotContain("Select your vehicle", phone.Texts);
     }
 
     [Theory]
@@ -290,7 +276,7 @@ public class RoadsideTests
         Assert.Equal(page != null, start.DisplayRequestService);
         if (page != null)
         {
-            Assert.Equal(page, Press(phone, "Request Service").Vm<ARSWebPageViewModel>().WebViewSource);
+            Assert.Equal(page, phone.Press("Request Service").Vm<ARSWebPageViewModel>().WebViewSource);
         }
     }
 
@@ -299,18 +285,18 @@ public class RoadsideTests
     /// <summary>Signs in, says the place is safe and answers the questions on the screen.</summary>
     private static Phone ToQuestions(Phone phone, params string[] answers)
     {
-        Press(Roadside(phone.SignIn()), "Yes");
-        Array.ForEach(answers, answer => Press(phone, answer));
+        Roadside(phone.SignIn()).Press("Yes");
+        Array.ForEach(answers, answer => phone.Press(answer));
         return phone;
     }
 
     /// <summary>With RoadsideDay2: through the questions and the Ford to the map for the service.</summary>
     private static Phone ToServiceScreen(Phone started, string service, out Phone phone) =>
-        phone = Press(Press(ToQuestions(started, "No", "No", "With me"), "2020 Ford F-150"), service);
+        phone = ToQuestions(started, "No", "No", "With me").Press("2020 Ford F-150").Press(service);
 
     /// <summary>Without RoadsideDay2: signs in and picks the Honda.</summary>
     private static DriverContactInfoViewModel ToContactInfo(Phone started, out Phone phone) =>
-        (phone = Press(Roadside(started.SignIn()), "2018 Honda Civic")).Vm<DriverContactInfoViewModel>();
+        (phone = Roadside(started.SignIn()).Press("2018 Honda Civic")).Vm<DriverContactInfoViewModel>();
 
     private static void Fill(DriverContactInfoViewModel contact, string first, string last, string number) =>
         (contact.FirstName.Value, contact.LastName.Value, contact.PhoneNumber.Value) = (first, last, number);
@@ -322,17 +308,16 @@ public class RoadsideTests
         phone.Tap(search.GetPlaceDetailCommand, search.Places.First(p => p.MainText == place));
     }
 
-    private static IEnumerable<Element> Visible(Element element) => element is VisualElement { IsVisible: false } ? [] :
-        ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>().SelectMany(Visible).Prepend(element);
-
-    /// <summary>The texts of the labels and buttons the top page shows.</summary>
-    private static List<string> Shown(Phone phone) =>
-        Visible(phone.Top).Select(e => (e as Label)?.Text ?? (e as Button)?.Text).Where(t => t != null).ToList();
-
-    /// <summary>Taps the button with this text on the top page, as a finger would.</summary>
-    private static Phone Press(Phone phone, string text)
+    /// <summary>When refused, the error popup shows over the screen that sent the request and nothing was sent.</summary>
+    private static bool Refused(Phone phone, object screen, bool refused)
     {
-        var button = Visible(phone.Top).OfType<Button>().Single(b => b.Text == text);
-        return phone.Tap(button.Command, button.CommandParameter);
+        if (refused)
+        {
+            Assert.Equal("Error Occured", phone.Popup.Title);
+            Assert.Same(screen, phone.Stack[^1].BindingContext);
+            Assert.Empty(Backend.Current.Data.Roadside.Requests);
+        }
+
+        return refused;
     }
 }

@@ -216,9 +216,10 @@ public class DriverContactInfoViewModel : PolicyBaseViewModel
                         AcceptButtonTitle = "Ok",
                         AllowBackgroundTapToClose = true,
                     }).ConfigureAwait(false);
+                    return;
                 }
                 // Runs once after four seconds (returning false stops the timer), and navigates
-                // even when submission failed, passing whatever result.Value holds.
+                // with the submitted request's result.
                 Device.StartTimer(new TimeSpan(0, 0, 4), () =>
                 {
                     // Timer callbacks are not guaranteed to run on the UI thread, so popup and

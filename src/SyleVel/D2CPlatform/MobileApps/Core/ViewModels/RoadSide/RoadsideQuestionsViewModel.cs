@@ -11,9 +11,9 @@ using SyleVel.D2CPlatform.Shared.Client.Features.Events;
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
 {
     /// <summary>
-    /// Shows the roadside questions one at a time. An answer leads to the next question or to a
-    /// roadside screen: the vehicles (with the key location), the safe location, the non-happy path
-    /// or the cancel screen.
+    /// Shows the roadside questions one at a time. An answer leads to the next question, to the
+    /// closing questions (from the keys question on) or to a roadside screen: the vehicles (with the
+    /// key location), the safe location, the non-happy path or the cancel screen.
     /// </summary>
     public abstract class RoadsideQuestionsViewModel : PolicyBaseViewModel
     {
@@ -48,6 +48,12 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
                     return _navigationService.PushViewModel<RoadSideNonHappyPathViewModel>();
                 case "Cancel":
                     return _navigationService.PushViewModel<RoadSideCancelViewModel>();
+                case "Keys":
+                    return _navigationService.PushViewModel<RoadsideFinalQuestionsViewModel>(new RoadSideQuestionsService
+                    {
+                        CustomerServiceRequest = _questionsService.CustomerServiceRequest,
+                        Questions = _questionsService.Questions.SkipWhile(q => q.Key != answer.Next).ToList()
+                    });
                 default:
                     CurrentQuestion = _questionsService.Questions.First(q => q.Key == answer.Next);
                     return Task.CompletedTask;
