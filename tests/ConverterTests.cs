@@ -52,11 +52,7 @@ public class ConverterTests
     {
         Phone.Start();
         var converter = new CustomEntryValidationBorderConverter();
-        var resources = Application.Current.Resources;
-        resources["DefaultBorderColor"] = Colors.Gray;
         Assert.Equal(Colors.Gray, Convert(converter, false));
-        Assert.Null(Convert(converter, true));
-        resources["JALTARIX_Error_Red"] = Colors.Red;
         Assert.Equal(Colors.Red, Convert(converter, true));
         Assert.Throws<NullReferenceException>(() => Convert(converter, null));
     }

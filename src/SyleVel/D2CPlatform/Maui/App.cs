@@ -16,6 +16,12 @@ namespace SyleVel.D2CPlatform.Maui
     /// </summary>
     public class App : Application
     {
+        public App()
+        {
+            Resources["DefaultBorderColor"] = Colors.Gray;
+            Resources["JALTARIX_Error_Red"] = Colors.Red;
+        }
+
         public static IServiceProvider Services { get; internal set; }
 
         public static IAppSettings Settings => Services.GetRequiredService<IAppSettings>();
