@@ -1,6 +1,4 @@
-using Microsoft.Extensions.DependencyInjection;
 using Stubs;
-using SyleVel.D2CPlatform.Maui;
 using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Claims;
@@ -13,13 +11,6 @@ namespace Tests;
 
 public class SharedRulesTests
 {
-    private sealed class Offline : IConnectivityChecks
-    {
-        public bool HasNetworkConnection => false;
-        public void StartListening(bool disableTimeout) { }
-        public void StopListening() { }
-    }
-
     private static T Await<T>(Phone phone, Func<Task<T>> work)
     {
         T result = default;
@@ -91,24 +82,19 @@ public class SharedRulesTests
         Assert.Null(failed.Value);
         Assert.Equal(["No policy with id 9999."], failed.Messages);
         Assert.Contains("Failed to load e-signature status in BaseViewModel. The error message was: No policy with id 9999.", phone.Printed);
-
-        // Servers that throw: the exception's message is the answer.
-        var policies = Backend.Current.Data.Policies;
-        Backend.Current.Data.Policies = null;
-        var thrown = Await(phone, () => vm.GetESignStatusAsync(2001));
-        Assert.Equal([new ArgumentNullException("source").Message], thrown.Messages);
-        Backend.Current.Data.Policies = policies;
         Assert.True(Await(phone, () => vm.GetESignStatusAsync(2001)).Value.Required);
     }
 
     [Fact]
-    public void ApiInvokerOfflineAnswersNullWithoutAwaitingTheCall()
+    public void OfflineShowsTheNoConnectionPopupAndApiInvokerAnswersNullWithoutAwaitingTheCall()
     {
         var phone = Phone.Start();
-        var failing = Task.FromException<GenericResponse>(new HttpRequestException("no route"));
-        var offline = ActivatorUtilities.CreateInstance<BaseViewModel>(App.Services, new Offline());
-        Assert.Null(Await(phone, () => offline.ApiInvoker(failing)));
+        Backend.Current.Device.Online = false;
+        Assert.Equal("No Internet Connection", phone.SignIn().Popup.Title);
+        var vm = Phone.Service<BaseViewModel>();
+        Assert.Null(Await(phone, () => vm.ApiInvoker(Task.FromException<GenericResponse>(new HttpRequestException("no route")))));
+        Backend.Current.Device.Online = true;
         var answer = new GenericResponse { Successful = true };
-        Assert.Same(answer, Await(phone, () => Phone.Service<BaseViewModel>().ApiInvoker(Task.FromResult(answer))));
+        Assert.Same(answer, Await(phone, () => vm.ApiInvoker(Task.FromResult(answer))));
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the phone's own system behind MAUI Essentials: app info, GPS and geocoder (from the backend data's device section), network, screen, storage.
+// Stand-in for the phone's own system behind MAUI Essentials: app info, GPS, geocoder and network (from the backend data's device section), screen, storage.
+// A connectivity listener that joins while the phone is offline hears so at once.
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Networking;
 
@@ -30,7 +31,7 @@ namespace Stubs.Platform
 
         public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.Cellular };
 
-        public NetworkAccess NetworkAccess => NetworkAccess.Internet;
+        public NetworkAccess NetworkAccess => Backend.Current.Device.Online ? NetworkAccess.Internet : NetworkAccess.None;
 
         public bool KeepScreenOn { get; set; }
 
@@ -44,7 +45,17 @@ namespace Stubs.Platform
 
         public event EventHandler<GeolocationListeningFailedEventArgs> ListeningFailed { add { } remove { } }
 
-        public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
+        public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged
+        {
+            add
+            {
+                if (NetworkAccess != NetworkAccess.Internet)
+                {
+                    value(this, new ConnectivityChangedEventArgs(NetworkAccess, ConnectionProfiles));
+                }
+            }
+            remove { }
+        }
 
         public event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged { add { } remove { } }
 

@@ -115,6 +115,7 @@ public class DeviceData
     public double Longitude { get; set; }
     public bool CanDial { get; set; }
     public bool LocationOn { get; set; } = true;
+    public bool Online { get; set; } = true;
     public bool FingerprintAvailable { get; set; }
     public bool FingerprintAccepts { get; set; }
     public List<PlaceData> Places { get; set; } = new();
