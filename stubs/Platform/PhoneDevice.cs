@@ -1,5 +1,5 @@
 // Stand-in for the phone's own system behind MAUI Essentials: app info, GPS, geocoder and network (from the backend data's device section), screen, storage.
-// A connectivity listener that joins while the phone is offline hears so at once.
+// A connectivity listener that joins after the network changed (Online in the data) hears of the change at once.
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Networking;
 
@@ -8,6 +8,7 @@ namespace Stubs.Platform
     internal sealed class PhoneDevice : IAppInfo, IGeolocation, IGeocoding, IConnectivity, IDeviceDisplay, IFileSystem
     {
         private static readonly string Root = Path.Combine(Path.GetTempPath(), "headless-phone");
+        private NetworkAccess _reported = NetworkAccess.Internet;
 
         public string PackageName => "com.example.app";
 
@@ -49,9 +50,10 @@ namespace Stubs.Platform
         {
             add
             {
-                if (NetworkAccess != NetworkAccess.Internet)
+                if (NetworkAccess != _reported)
                 {
-                    value(this, new ConnectivityChangedEventArgs(NetworkAccess, ConnectionProfiles));
+                    _reported = NetworkAccess;
+                    value(this, new ConnectivityChangedEventArgs(_reported, ConnectionProfiles));
                 }
             }
             remove { }
