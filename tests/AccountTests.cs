@@ -39,7 +39,6 @@ public class AccountTests
 
         phone.Tap(list.NotificationDetailCommand, list.Notifications[1]);
         Assert.Same(list, phone.Top.BindingContext);
-        list.Notifications[2].GoToDetail = false;
         phone.Tap(list.NotificationDetailCommand, list.Notifications[2]);
         Assert.Contains("[phone] open https://www.brand.example/roadside", phone.Printed);
         Assert.Same(list, phone.Top.BindingContext);
@@ -176,6 +175,11 @@ public class AccountTests
 
         phone.On(() => security.IsBiometricsToggled = true);
         Assert.True(security.IsBiometricsToggled && Stored());
+        var prompts = phone.Printed.Split("[phone] fingerprint").Length;
+        phone.On(() => Phone.Service<INavigationService>().PopViewModel()).Tap(settings.OnMenuItemCommand, settings.MenuItems.Single());
+        security = phone.Vm<SecurityViewModel>();
+        Assert.True(security.IsBiometricsToggled);
+        Assert.Equal(prompts, phone.Printed.Split("[phone] fingerprint").Length);
         phone.On(() => security.IsBiometricsToggled = false);
         Backend.Current.Device.FingerprintAccepts = false;
         phone.On(() => security.IsBiometricsToggled = true);
@@ -209,8 +213,7 @@ public class AccountTests
         phone.On(() => settings.DarkModeApplied = false);
         Assert.Equal(AppTheme.Light, Application.Current.UserAppTheme);
 
-        phone.Tap(settings.OnMenuItemCommand, Tuple.Create("", "", MenuPageTypes.TermsConditions));
-        phone.Tap(settings.OnMenuItemCommand, Tuple.Create("", "", MenuPageTypes.CaliforniaPrivacy));
+        phone.Press("Terms and Conditions").Press("California Privacy Notice");
         Assert.Contains("[phone] open https://www.insurer.example/terms-and-conditions", phone.Printed);
         Assert.Contains("[phone] open https://privacy.insurer.example/ca-notice-at-collection", phone.Printed);
     }

@@ -1,4 +1,5 @@
-// Stand-in for the phone's own system behind MAUI Essentials: app info, GPS and geocoder (from the backend data's device section), network, screen, storage.
+// Stand-in for the phone's own system behind MAUI Essentials: app info, GPS, geocoder and network (from the backend data's device section), screen, storage.
+// A connectivity listener that joins after the network changed (Online in the data) hears of the change at once.
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Networking;
 
@@ -7,6 +8,7 @@ namespace Stubs.Platform
     internal sealed class PhoneDevice : IAppInfo, IGeolocation, IGeocoding, IConnectivity, IDeviceDisplay, IFileSystem
     {
         private static readonly string Root = Path.Combine(Path.GetTempPath(), "headless-phone");
+        private NetworkAccess _reported = NetworkAccess.Internet;
 
         public string PackageName => "com.example.app";
 
@@ -30,7 +32,7 @@ namespace Stubs.Platform
 
         public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.Cellular };
 
-        public NetworkAccess NetworkAccess => NetworkAccess.Internet;
+        public NetworkAccess NetworkAccess => Backend.Current.Device.Online ? NetworkAccess.Internet : NetworkAccess.None;
 
         public bool KeepScreenOn { get; set; }
 
@@ -44,7 +46,18 @@ namespace Stubs.Platform
 
         public event EventHandler<GeolocationListeningFailedEventArgs> ListeningFailed { add { } remove { } }
 
-        public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
+        public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged
+        {
+            add
+            {
+                if (NetworkAccess != _reported)
+                {
+                    _reported = NetworkAccess;
+                    value(this, new ConnectivityChangedEventArgs(_reported, ConnectionProfiles));
+                }
+            }
+            remove { }
+        }
 
         public event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged { add { } remove { } }
 
