@@ -1,5 +1,4 @@
 using Stubs;
-using SyleVel.D2CPlatform.MobileApps.Core.Interfaces;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.StoreLocator;
@@ -50,8 +49,7 @@ public class StoreLocatorTests
 
     private static StoreLocatorViewModel Finder(Phone phone)
     {
-        phone.On(() => Phone.Service<INavigationService>().PushViewModel<HamburgerMenuViewModel>());
-        return phone.Tap(phone.Vm<HamburgerMenuViewModel>().OnMenuItemCommand, MenuPageTypes.FindAStore).Vm<StoreLocatorViewModel>();
+        return phone.Press("Menu").Tap(phone.Vm<HamburgerMenuViewModel>().OnMenuItemCommand, MenuPageTypes.FindAStore).Vm<StoreLocatorViewModel>();
     }
 
     private static PaymentStoreLocatorViewModel PaymentLocator(Phone phone)
