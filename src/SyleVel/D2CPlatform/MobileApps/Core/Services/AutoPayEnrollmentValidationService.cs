@@ -40,8 +40,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Services
 
             var policy = await _serviceOrchestrator.GetDefaultPolicyAsync();
             var methods = await _paymentMethodsService.GetSavedPaymentMethodsAsync(policy.GetRootPolicyNumber());
-            var method = methods?.Items?.Where(m => m.IsExpired != true).OrderByDescending(m => m.SetAsDefault).FirstOrDefault();
-            if (method == null)
+            if (methods?.Items?.Any(m => m.IsExpired != true) != true)
             {
                 await Notify("No Payment Method", "Please add a payment method before enrolling in automatic payments.");
                 return;
