@@ -100,7 +100,7 @@ public class AccountTests
     [InlineData("JALTARIX", "PPA", Channel.Agency, true, true, false)]
     [InlineData("JALTARIX360", "CV", Channel.Agency, true, false, true)]
     [InlineData("JALTARIX", "PPA", Channel.DirectToConsumer, true, false, true)]
-    [InlineData("JALTARIX", "CV", Channel.DirectToConsumer, true, true, true)]
+    [InlineData("JALTARIX", "CV", Channel.DirectToConsumer, true, true, false)]
     [InlineData("JALTARIX", "CV", Channel.DirectToConsumer, false, false, true)]
     [InlineData("JALTARIX", "CV", Channel.NotSet, true, false, true)]
     public void ContactUsFlagsFollowBrandProductAndChannel(string brand, string product, Channel channel, bool cvFlag, bool agentView, bool general)
@@ -187,7 +187,7 @@ public class AccountTests
         Backend.Current.Device.FingerprintAvailable = false;
         phone.On(() => security.IsBiometricsToggled = true);
         Assert.Equal("No fingerprint is registered on this device.", phone.Popup.Description);
-        Assert.True(security.IsBiometricsToggled);
+        Assert.False(security.IsBiometricsToggled || Stored());
 
         Accept(phone).Tap(security.OnMenuItemCommand, Assert.Single(security.MenuItems)).Vm<ChangePasswordViewModel>();
     }

@@ -8,6 +8,7 @@ using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Policies;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Reinstatement;
 using SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide;
+using SyleVel.D2CPlatform.Models.Enums;
 
 namespace Tests;
 
@@ -92,7 +93,8 @@ public class DashboardTests
     [Fact]
     public void RequiredSignatureIsPromptedAndOpensSigning()
     {
-        var phone = Phone.Start();
+        // Another user's status is cached first; the session timeout returns to sign-in.
+        var phone = Phone.Start().SignIn().On(() => Phone.Service<INavigationService>().NavigateToLoginVM(true, false));
         App.ShouldCheckESign = true;
         phone.SignIn("lapsed");
         Assert.Equal("Your policy has documents that need your signature. Please sign them now.", phone.Popup.Description);
@@ -123,18 +125,32 @@ public class DashboardTests
     [InlineData("Monthly AutoPay", "Encompass", false, true)]
     [InlineData("Direct Bill", "JALTARIX", true, true)]
     [InlineData("Direct Bill", "Encompass", true, false)]
-    public void PaymentDueTextSaysAutomaticByMethodCodeOrEnrollmentOnTheBrand(string method, string brand, bool enrolled, bool automatic)
+    [InlineData("Direct Bill", "DirectAuto", null, false)]
+    public void PaymentDueTextSaysAutomaticByMethodCodeOrEnrollmentOnTheBrand(string method, string brand, bool? enrolled, bool automatic)
     {
         var phone = Phone.Start("Brand=" + brand);
         foreach (var term in Backend.Current.Policy("PA-1000001").Terms)
         {
             term.BillingDetails.PaymentMethod = method;
-            term.Flags.IsEnrolledInAutoPay = enrolled;
+            term.Flags = enrolled is null ? null : term.Flags;
+            term.Flags?.IsEnrolledInAutoPay = enrolled ?? false;
         }
 
         var vm = phone.SignIn().Vm<DashboardViewModel>();
         Assert.Equal(automatic, vm.IsAutomaticPayment);
         Assert.Equal(automatic ? "Automatic payment due" : "Payment due", vm.PaymentDueMessage);
+        Assert.Equal(method, App.BillingDetailsPaymentMethod);
+    }
+
+    [Theory]
+    [InlineData(Channel.DirectToConsumer, "Your policy was cancelled. Call us to get back on the road.")]
+    [InlineData(Channel.Agency, "Your commercial policy was cancelled. Contact your agent to restart it.")]
+    public void CancelledCommercialPolicyMessageFollowsTheChannel(Channel channel, string message)
+    {
+        var phone = Phone.Start();
+        var policy = Backend.Current.Policy("PA-1000002");
+        (policy.Terms[0].Product, policy.Terms[0].DistributionChannel, policy.ESignatureStatus.Required) = ("CV", channel, false);
+        Assert.Equal(message, phone.SignIn("lapsed").Vm<DashboardViewModel>().BigRedButtonMessage);
     }
 
     private static Phone Driver(string state)

@@ -84,7 +84,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
             }
         }
 
-        public ViewModelActivator Activator => new();
+        public ViewModelActivator Activator { get; } = new();
 
         /// <summary>
         /// These hide the ObservableObject events, so RaisePropertyChanged and
@@ -315,9 +315,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
             await GetESignStatusAsyncSemaphore.WaitAsync();
             try
             {
-                // The cache key is fixed, so a status cached for one policy is returned for any
-                // policyId until the session entry is replaced or cleared.
-                var esignModelResponse = await _stateManagerContainer.Session.GetAsync<ValueResponse<ESignatureStatusModel>>("EsignStatusData");
+                // The cache key carries the policyId, so each policy keeps its own cached status.
+                var esignModelResponse = await _stateManagerContainer.Session.GetAsync<ValueResponse<ESignatureStatusModel>>("EsignStatusData" + policyId);
                 if (esignModelResponse is not null)
                 {
                     return esignModelResponse;
@@ -330,7 +329,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
                 // the next call.
                 if (responseVal?.Successful is true)
                 {
-                    await _stateManagerContainer.Session.SetAsync("EsignStatusData", responseVal);
+                    await _stateManagerContainer.Session.SetAsync("EsignStatusData" + policyId, responseVal);
                     return responseVal;
                 }
 

@@ -93,13 +93,13 @@ public partial class ContactUsViewModel : PolicyBaseViewModel
                 {
                     ShouldDisplay = true;
                 }
+                return;
 
             }
         }
 
-        // Reached for every JALTARIX policy, including CV ones already handled above, so a flag
-        // set there can be joined by the other flag here. Only an Agent channel shows the agent
-        // view.
+        // Reached for every JALTARIX policy that the CV branch above has not handled. Only an
+        // Agent channel shows the agent view.
         if(Policy.DistributionChannel == Channel.Agent)
         {
             ShouldDisplayAgentViewControl = true;

@@ -884,9 +884,9 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
             // Big Red Button
             if (isCV && enableCVPolicy && (isJALTARIX || isDA))
             {
-                // FieldSales is not Agency, so this is true exactly when the channel is
-                // FieldSales.
-                bool isAgencyOrFieldSales = !isDistChanAgency && Policy ?.DistributionChannel == Channel.FieldSales;
+                // True for every channel but Agency (FieldSales included), so only agency
+                // policies get the independent-agent message.
+                bool isAgencyOrFieldSales = !isDistChanAgency || Policy ?.DistributionChannel == Channel.FieldSales;
                 BigRedButtonMessage = isAgencyOrFieldSales
                     ? isDA
                         ? AppResources.BigRedButtonMessageDirectAuto
@@ -1083,7 +1083,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
                                                      BillingDetails.PaymentMethod.ToLower().Contains("auto pay") ||
                                                      BillingDetails.PaymentMethod.ToLower().Contains("autopay") ||
                                                      BillingDetails.PaymentMethod.ToLower().Contains("eft") ||
-                                                     (autoPayFlag.Value && (App.IsBrandJALTARIX ||
+                                                     (autoPayFlag == true && (App.IsBrandJALTARIX ||
                                                                             App.IsBrandDirectAuto));
 
                                 // Unlike the renewal trigger below, this stores the payment method
@@ -1163,7 +1163,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
                                                  BillingDetails.PaymentMethod.ToLower().Contains("auto pay") ||
                                                  BillingDetails.PaymentMethod.ToLower().Contains("autopay") ||
                                                  BillingDetails.PaymentMethod.ToLower().Contains("eft") ||
-                                                 (autoPayFlag.Value && (App.IsBrandJALTARIX || App.IsBrandDirectAuto));
+                                                 (autoPayFlag == true && (App.IsBrandJALTARIX || App.IsBrandDirectAuto));
 
                             if (IsAutomaticPayment)
                             {

@@ -136,9 +136,10 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Security
         private async Task DisplayBiometricsAsync()
         {
             // Passing false checks availability without allowing a fallback; no usable fingerprint
-            // shows a notice, and the toggle stays on.
+            // shows a notice and turns the toggle back off, storing false.
             if(!await CrossFingerprint.Current.IsAvailableAsync(false))
             {
+                IsBiometricsToggled = false;
                 await _popUpHelper.ShowPopup(new()
                 {
                     Title = AppResources.BiometricAuthenticationFailedTitle,

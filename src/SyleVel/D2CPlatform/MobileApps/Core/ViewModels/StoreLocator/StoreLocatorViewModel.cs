@@ -155,7 +155,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.StoreLocator
                 PageState = LayoutState.Loading;
                 // The location lookup gets five seconds; the token source is created fresh on each
                 // call so a retry gets its own full timeout.
-                var tokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                using var tokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(5));
                 var currentLocation = await _essentials.GetCurrentLocation(tokenSource);
 
                 // With no location the store service is never called, StoreLocations keeps its

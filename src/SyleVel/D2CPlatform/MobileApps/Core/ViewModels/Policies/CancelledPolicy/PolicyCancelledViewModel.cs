@@ -141,7 +141,7 @@ public class PolicyCancelledViewModel : BaseViewModel
         get => _emailAddress;
         set
         {
-            if (string.Equals(_email, value, StringComparison.Ordinal))
+            if (string.Equals(_emailAddress, value, StringComparison.Ordinal))
             {
                 return;
             }

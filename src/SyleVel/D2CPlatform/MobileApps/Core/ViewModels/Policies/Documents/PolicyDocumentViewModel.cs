@@ -168,16 +168,18 @@ public class PolicyDocumentViewModel : PolicyBaseViewModel
         }
 
         // Write and then read storage permission must both be Granted before a PDF file is
-        // produced. If either is refused, the method returns quietly and the page is left Loading.
+        // produced. If either is refused, the error popup shows, and closing it leaves the page.
         var writePermission = await this._fileService.CheckPermissions<Permissions.StorageWrite>();
         if (writePermission != PermissionStatus.Granted)
         {
+            this.ShowError();
             return;
         }
 
         var readPermission = await this._fileService.CheckPermissions<Permissions.StorageRead>();
         if (readPermission != PermissionStatus.Granted)
         {
+            this.ShowError();
             return;
         }
 
