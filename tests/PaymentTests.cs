@@ -30,12 +30,14 @@ public class PaymentTests
     [InlineData("EFTCheckingSavings", "Encompass", true)]
     [InlineData("Auto Pay", "DirectAuto", true)]
     [InlineData("Auto Pay", "Encompass", false)]
-    public void PaymentsScreenDetectsAutomaticPaymentByCodeAndBrand(string method, string brand, bool automatic)
+    [InlineData("AC", "DirectAuto", true, false)]
+    public void PaymentsScreenDetectsAutomaticPaymentByCodeAndBrand(string method, string brand, bool automatic, bool dueDate = true)
     {
         var phone = Phone.Start("FeatureFlags__EnableAutomaticPayments=false", "Brand=" + brand);
-        Backend.Current.Policy("PA-1000001").Terms.ForEach(t => t.BillingDetails.PaymentMethod = method);
+        Backend.Current.Policy("PA-1000001").Terms.ForEach(t => (t.BillingDetails.PaymentMethod, t.BillingDetails.AmountDueDate) = (method, dueDate ? t.BillingDetails.AmountDueDate : null));
         var vm = phone.SignIn().Tap(phone.Vm<DashboardViewModel>().ViewAllPaymentsCommand).Vm<PaymentsViewModel>();
         Assert.Equal(automatic, vm.IsAutomaticPayment);
+        Assert.Equal(148.50m, vm.PaymentAmountDue);
     }
 
     [Fact]
@@ -131,6 +133,13 @@ public class PaymentTests
         Assert.Equal(272.25m, PaymentState().Amount);
     }
 
+    [Fact]
+    public void PayNowWithoutCurrentBillingDetailsOffersTheRenewalAmount()
+    {
+        var vm = PayNow(p => p.Terms[0].BillingDetails = null).Vm<ChoosePaymentAmountViewModel>();
+        Assert.Equal(123.75m, vm.PaymentBillingDetails.AmountDue);
+    }
+
     [Theory]
     [InlineData("50", true, false, "ChoosePaymentMethodViewModel")]
     [InlineData("742.50", false, false, "ChoosePaymentMethodViewModel")]
@@ -153,9 +162,10 @@ public class PaymentTests
     [InlineData("Auto Pay", "JALTARIX", true)]
     [InlineData("Auto Pay", "Encompass", false)]
     [InlineData("auto pay", "DirectAuto", false)]
-    public void AutomaticPaymentIsDetectedByCodeAndBrandAndConfirmedBeforePaying(string method, string brand, bool automatic)
+    [InlineData("AC", "DirectAuto", true, false)]
+    public void AutomaticPaymentIsDetectedByCodeAndBrandAndConfirmedBeforePaying(string method, string brand, bool automatic, bool schedule = true)
     {
-        var phone = PayNow(p => p.Terms.ForEach(t => t.BillingDetails.PaymentMethod = method), "Brand=" + brand);
+        var phone = PayNow(p => p.Terms.ForEach(t => t.BillingDetails.PaymentMethod = method), "Brand=" + brand, "FeatureFlags__EnablePaymentSchedule=" + schedule);
         var vm = phone.Vm<ChoosePaymentAmountViewModel>();
         Assert.Equal(automatic ? "Amount Scheduled for Automatic Payment" : "Current amount due", vm.CurrentAmountText);
         phone.Tap(vm.SubmitPaymentCommand);
@@ -179,10 +189,11 @@ public class PaymentTests
         Assert.False(((ICommand)vm.NextCommand).CanExecute(null));
 
         var expired = vm.PaymentMethods[1];
-        phone.Tap(vm.DeletePaymentMethodCommand, expired);
+        phone.Tap(vm.PaymentSelectedCommand, expired).Tap(vm.DeletePaymentMethodCommand, expired);
         Assert.Equal("Confirm Deletion", phone.Popup.Title);
         phone.On(phone.Popup.AcceptAction);
         Assert.Equal("1111*", Shown(vm));
+        Assert.False(((ICommand)vm.NextCommand).CanExecute(null));
         Assert.DoesNotContain(Backend.Current.Policy("PA-1000001").PaymentMethods, m => m.Id == "pm-4444");
 
         phone.Tap(vm.PaymentSelectedCommand, vm.PaymentMethods[0]).Tap(vm.NextCommand);

@@ -48,13 +48,13 @@ public class AutomaticPaymentsViewModel : PolicyBaseViewModel
 
     [Reactive] public BillingDetailsModel AutoPayBillingDetails { get; set; }
     
-    [ObservableAsProperty] public bool IsAutomaticPayment { get; set; }
+    [Reactive] public bool IsAutomaticPayment { get; set; }
 
-    [ObservableAsProperty] public bool IsLoadingInstallments { get; set; }
+    [Reactive] public bool IsLoadingInstallments { get; set; }
 
-    [ObservableAsProperty] public bool IsPaymentScheduleAvailable { get; set; }
+    [Reactive] public bool IsPaymentScheduleAvailable { get; set; }
 
-    [ObservableAsProperty] public bool IsRemoveAutoPayCompleted { get; set; }
+    [Reactive] public bool IsRemoveAutoPayCompleted { get; set; }
 
     [Reactive] public string EfectiveDate { get; set; }
 
@@ -116,8 +116,17 @@ public class AutomaticPaymentsViewModel : PolicyBaseViewModel
                         PaynowIsVisible = true;
 
                     // Autopay details are refetched only when something is due. Otherwise the
-                    // enrollment buttons keep their previous state.
-                    await LoadAutoPayDetails();
+                    // enrollment buttons keep their previous state. A failed refetch shows the error
+                    // layout, as a failed page load does.
+                    try
+                    {
+                        await LoadAutoPayDetails();
+                    }
+                    catch (Exception ex)
+                    {
+                        PageState = LayoutState.Error;
+                        LoggingService.LogException(ex);
+                    }
                 }
 
                 // This runs on every change, even when nothing is due. A null billing model or a
@@ -135,14 +144,14 @@ public class AutomaticPaymentsViewModel : PolicyBaseViewModel
 
     private void LoadScheduledInstallment()
     {
-        // This skips starting a second schedule load while one is already marked as running.
+        // This skips starting a second schedule load while one is already marked as running. The
+        // flag is set before the load starts, so a second call right after this one returns.
         if (IsLoadingInstallments)
             return;
 
+        IsLoadingInstallments = true;
         Task.Run(async () =>
         {
-            IsLoadingInstallments = true;
-
             try
             {
                 await _stateManagerContainer.Session.GetAsync<AuthenticatedUserModel>("User");

@@ -562,10 +562,10 @@ public class ChoosePaymentAmountViewModel : PaymentBaseViewModel
 
                     if (values.bd is not null)
                     {
-                        IsAutomaticPayment = BillingDetails.PaymentMethod.Equals("AC")
-                            || BillingDetails.PaymentMethod.Equals("AS")
-                            || BillingDetails.PaymentMethod.ToLower().Contains("eft")
-                            || ((App.IsBrandJALTARIX || App.IsBrandDirectAuto) && BillingDetails.PaymentMethod.Contains("Auto Pay"));
+                        IsAutomaticPayment = values.bd.PaymentMethod.Equals("AC")
+                            || values.bd.PaymentMethod.Equals("AS")
+                            || values.bd.PaymentMethod.ToLower().Contains("eft")
+                            || ((App.IsBrandJALTARIX || App.IsBrandDirectAuto) && values.bd.PaymentMethod.Contains("Auto Pay"));
 
                         if (IsAutomaticPayment)
                         {
@@ -671,8 +671,9 @@ public class ChoosePaymentAmountViewModel : PaymentBaseViewModel
 
     private async Task ShowMessageAsync(decimal amount)
     {
-        // The date always uses the MM/dd/yyyy pattern, whatever the device culture is.
-        string message = $"There is an automatic payment scheduled for {m_PaymentAmount} on {m_AutomaticallyDueDate.ToString("MM/dd/yyyy")}. " +
+        // The date always uses the MM/dd/yyyy pattern, whatever the device culture is. Until the
+        // schedule has loaded, the amount due and its date stand for the scheduled payment.
+        string message = $"There is an automatic payment scheduled for {m_PaymentAmount ?? PaymentBillingDetails?.AmountDue?.ToString("C2")} on {(m_PaymentAmount is null ? PaymentBillingDetails?.AmountDueDate : m_AutomaticallyDueDate)?.ToString("MM/dd/yyyy")}. " +
             $"This automatic payment will not be canceled if you make additional payments." +
             $"{Environment.NewLine}Are you sure you wish to continue? ";
 
@@ -781,7 +782,7 @@ public class ChoosePaymentAmountViewModel : PaymentBaseViewModel
         // checked, the renewal amount due is used, and null amounts become 0.
         if (this.AmountDueChecked)
         {
-            amnt = this.PaymentBillingDetails.AmountDue ?? 0;
+            amnt = this.PaymentBillingDetails?.AmountDue ?? 0;
         }
         else if (this.OtherAmountChecked)
         {

@@ -399,12 +399,18 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 				DeclineButtonTitle = "Cancel",
 				AcceptAction = async () =>
 				{
-					// The item is removed from the list only when the service call succeeds. The
-					// popup is hidden either way, so a failed delete leaves the list unchanged
-					// without any message.
+					// The item is removed from the list only when the service call succeeds, and it
+					// stops being the selected method. The popup is hidden either way, so a failed
+					// delete leaves the list unchanged without any message.
 					var response = await _paymentMethodsService.DeleteSavedPaymentMethodAsync(CurrentPolicy, model);
 					if(response.Successful) 
+					{
 						PaymentMethods.Remove(model);
+						if (Equals(SelectedPaymentMethod, model))
+							SelectedPaymentMethod = null;
+						HasSavedPayments = PaymentMethods.Any();
+						this.RaisePropertyChanged(nameof(MaxSavedMethods));
+					}
 					
 					HidePopup();
 					return;

@@ -225,7 +225,7 @@ public class PaymentStoreLocatorViewModel : PaymentBaseViewModel
 
             // The location lookup is given five seconds. A timeout that throws lands in the catch
             // below and shows the error state, which offers retry.
-            var tokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+            using var tokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(5));
 
 
             var currentLocation = await _essentials.GetCurrentLocation(tokenSource);
@@ -239,20 +239,24 @@ public class PaymentStoreLocatorViewModel : PaymentBaseViewModel
             // here when the location lookup returns null.
             if (StoreLocations == null || !StoreLocations.Any())
             {
-                // ShowEmptyViewMessage is never set back to false in this class, so once shown it
-                // stays shown after a retry that finds stores.
+                // A later load that finds stores hides the message again.
                 EmptyViewTitle = App.Settings.StoreNotFoundErrorMessage;
                 ShowEmptyViewMessage = true;
+            }
+            else
+            {
+                ShowEmptyViewMessage = false;
             }
             // The page leaves the loading state even when nothing was found; the empty message,
             // not the error layout, then tells the user.
             PageState = LayoutState.None;
         }
-        catch (Exception)
+        catch (Exception ex)
         {
             // Any failure in location, store fetch or filtering ends here. The exception is
-            // neither logged nor rethrown, so the page shows its error layout and waits for
+            // logged, not rethrown, so the page shows its error layout and waits for
             // PageRetryCommand.
+            LoggingService.LogException(ex);
             PageState = LayoutState.Error;
         }
 

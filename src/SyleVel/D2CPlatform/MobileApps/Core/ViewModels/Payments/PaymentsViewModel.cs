@@ -291,11 +291,9 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
                     if (billingDetails != null)
                     {
                         HasAmountDue = billingDetails.HasAmountDue;
-                        // .Value throws when AmountDue or AmountDueDate is null. Inside this
-                        // unobserved task, that exception is lost and the remaining assignments
-                        // are skipped.
-                        PaymentAmountDue = billingDetails.AmountDue.Value;
-                        PaymentAmountDueDate = billingDetails.AmountDueDate.Value;
+                        // A missing amount or due date is taken as it is, null.
+                        PaymentAmountDue = billingDetails.AmountDue;
+                        PaymentAmountDueDate = billingDetails.AmountDueDate;
 
                         // If the policy is paid in full, we should hide the dashboard notification card and hide the paynow button.
                         if (Policy?.Flags != null && Policy.Flags.ShowAsPaidInFull &&
@@ -312,16 +310,15 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
             }
 
             // This guard keeps a second schedule fetch from starting while one is running. The
-            // flag is only set inside the task, though, so two calls made close together can both
-            // pass this check.
+            // flag is set before the task starts, so a call made right after this one returns.
             if (IsLoadingInstallments)
             {
                 return;
             }
 
+            IsLoadingInstallments = true;
             _ = Task.Run(async () =>
             {
-                IsLoadingInstallments = true;
                 try
                 {
                     List<ScheduledInstallmentModel>? scheduleInstallments = await GetPaymentScheduleAsync();
@@ -336,10 +333,13 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
                     }
 
                 }
-                catch
+                catch (Exception ex)
                 {
-                    // Any failure loading the schedule is swallowed without logging. The finally
-                    // block still clears the loading flag, so a later call can retry.
+                    // A failure loading the schedule is logged and hides the schedule, so earlier
+                    // items are not shown as current. The finally block still clears the loading
+                    // flag, so a later call can retry.
+                    LoggingService.LogException(ex);
+                    IsPaymentScheduleAvailable = false;
                     return;
                 }
                 finally
@@ -432,7 +432,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
                     IsAutomaticPayment = true;
 
                     // Assume it is the next invoice on the term
-                    m_AutomaticallyDueDate = (DateTime)policyBillingDetails.AmountDueDate;
+                    m_AutomaticallyDueDate = policyBillingDetails.AmountDueDate.GetValueOrDefault();
                     m_PaymentAmount = policyBillingDetails.RemainingBalance?.ToString("C2");
 
                     List<ScheduledInstallmentModel>? scheduleInstallments = await GetPaymentScheduleAsync();

@@ -33,7 +33,7 @@ public class PaymentFlowService : IPaymentFlowService
                 Title = reinstatementDetails.IsEligible ? "Reinstate Policy" : "Make A Payment"
             }, false);
         }
-        else if (billingDetails.HasAmountDue)
+        else if (billingDetails?.HasAmountDue == true)
         {
              await _navigationService.PushViewModel<ChoosePaymentAmountViewModel>(new NavModel
              {
@@ -43,8 +43,8 @@ public class PaymentFlowService : IPaymentFlowService
         }
         else
         {
-            // With nothing due on the current term, the renewal policy and its billing are shown
-            // when IsRenewalAvailable is true.
+            // With nothing due on the current term, or no current billing details, the renewal
+            // policy and its billing are shown when IsRenewalAvailable is true.
             await _navigationService.PushViewModel<ChoosePaymentAmountViewModel>(new NavModel
             {
                 Policy = IsRenewalAvailable ? renewalPolicy : policy,
