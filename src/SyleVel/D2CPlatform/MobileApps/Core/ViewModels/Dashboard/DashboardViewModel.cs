@@ -1237,8 +1237,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
             });
 
 
-            // Skips the fetch while an earlier load is still running. Nothing guards the check and
-            // the set inside Task.Run, so two close calls can both get past here.
+            // Skips the fetch while an earlier load is still running. The flag is set before the
+            // load starts, so a second call made right after this one returns here.
             if (IsLoadingInstallments)
             {
                 return;
@@ -1249,9 +1249,9 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
                 return;
             }
 
+            IsLoadingInstallments = true;
             Task.Run(async () =>
             {
-                IsLoadingInstallments = true;
                 try
                 {
                     // This also replaces Policy with the default policy. That raises the base
