@@ -68,6 +68,9 @@ public class RoadsideTests
         Assert.Same(map, phone.Vm<RoadSideMapViewModel>());
         Assert.Equal("Capital Towing", map.LocationText);
         phone.Tap(map.ConfirmLocationCommand).Vm<DriverContactInfoViewModel>();
+        phone.On(() => Phone.Service<INavigationService>().PopViewModel());
+        Pick(phone, map.OpenPlaceSearchPage, "Elm Street Auto Repair");
+        Assert.Equal("Elm Street Auto Repair", map.LocationText);
     }
 
     [Theory]
@@ -82,6 +85,9 @@ public class RoadsideTests
         phone.On(phone.Popup.AcceptAction);
 
         Pick(phone, drop.OpenPlaceSearchPage, "Capital Towing");
+        Backend.Current.Device.LocationOn = false; // a failed GPS lookup keeps the picked place
+        phone.Tap(drop.LocationEntryTapped).On(phone.Popup.AcceptAction);
+        Backend.Current.Device.LocationOn = true;
         Assert.Equal("Capital Towing", drop.LocationText);
         var contact = phone.Tap(drop.ConfirmLocationCommand).Vm<DriverContactInfoViewModel>();
         Fill(contact, "Dana", "Driver", "(217) 555-0123");
@@ -120,11 +126,17 @@ public class RoadsideTests
     }
 
     [Fact]
-    public void WithoutAGpsFixTheMapSaysTheLocationIsUnknown()
+    public void WithoutAGpsFixTheMapSaysTheLocationIsUnknownUntilAPlaceIsPicked()
     {
         ToServiceScreen(Phone.Start(backend => backend.Device.LocationOn = false), "Flat Tire", out var phone);
-        Assert.IsType<RoadSideMapViewModel>(phone.Stack[^1].BindingContext);
+        var map = Assert.IsType<RoadSideMapViewModel>(phone.Stack[^1].BindingContext);
         Assert.Equal("Location Unknown", phone.Popup.Title);
+        phone.On(phone.Popup.AcceptAction).Tap(map.ConfirmLocationCommand);
+        Assert.Equal("Location Unknown", phone.Popup.Title);
+        phone.On(phone.Popup.AcceptAction);
+        Pick(phone, map.OpenPlaceSearchPage, "Capital Towing");
+        phone.Tap(map.LocationEntryTapped).On(phone.Popup.AcceptAction);
+        phone.Tap(map.ConfirmLocationCommand).Vm<DriverContactInfoViewModel>();
     }
 
     [Fact]
@@ -154,7 +166,10 @@ public class RoadsideTests
 
         phone.Tap(confirm.OnBackCommand);
         Assert.Single(phone.Stack);
+        Backend.Current.Data.Roadside.EtaMinutes = 30; // the confirmation left, its polling stopped
+        Thread.Sleep(5500);
         Roadside(phone).Vm<DashboardViewModel>();
+        Assert.Equal("Estimated arrival: 12 minutes", confirm.ArrivalTime);
     }
 
     [Fact]
@@ -183,12 +198,14 @@ public class RoadsideTests
         phone.Tap(safe.OnClaimsCommand).Vm<ClaimsViewModel>();
     }
 
-    [Fact]
-    public void HighwayLeadsToTheNonHappyPath()
+    [Theory]
+    [InlineData("Road", "Your Roadside Policy #RS-2000001")]
+    [InlineData("Rental", "Your Policy #PA-1000001-01")]
+    public void HighwayLeadsToTheNonHappyPath(string product, string title)
     {
-        var phone = ToQuestions(Phone.Start(), "No", "Yes");
+        var phone = ToQuestions(Phone.Start(backend => backend.Policy("PA-1000001").Terms[0].AncillaryProducts[0].Product = product), "No", "Yes");
         var path = phone.Vm<RoadSideNonHappyPathViewModel>();
-        Assert.Equal("Your Roadside Policy #RS-2000001", path.PolicyTitle);
+        Assert.Equal(title, path.PolicyTitle);
         phone.Tap(path.OnCallCommand);
         Assert.Contains("[phone] dial 800-555-0130", phone.Printed);
         phone.Tap(path.OnOkCommand).Vm<DashboardViewModel>();
@@ -204,11 +221,12 @@ public class RoadsideTests
     }
 
     [Theory]
-    [InlineData(14.9, typeof(DriverContactInfoViewModel))]
-    [InlineData(15.1, typeof(RoadSideDropPNonHappyPathViewModel))]
-    public void DropOffMoreThan15MilesAwayTakesTheNonHappyPathThatCallsGoesBackOrReturnsToTheDashboard(double miles, Type next)
+    [InlineData(14.9, typeof(DriverContactInfoViewModel), "Road")]
+    [InlineData(15.1, typeof(RoadSideDropPNonHappyPathViewModel), "Road")]
+    [InlineData(15.1, typeof(RoadSideDropPNonHappyPathViewModel), "Rental")]
+    public void DropOffMoreThan15MilesAwayTakesTheNonHappyPathThatCallsGoesBackOrReturnsToTheDashboard(double miles, Type next, string product)
     {
-        var phone = Phone.Start();
+        var phone = Phone.Start(backend => backend.Policy("PA-1000001").Terms[0].AncillaryProducts[0].Product = product);
         var device = Backend.Current.Device;
         device.Places.Add(new() { Name = "Test Garage", Address = "1 Test Rd", Latitude = device.Latitude + miles / 69.0934, Longitude = device.Longitude });
         var drop = ToServiceScreen(phone, "Tow", out _).Tap(phone.Vm<RoadSideMapViewModel>().ConfirmLocationCommand).Vm<RoadSideDropOffViewModel>();
@@ -216,7 +234,7 @@ public class RoadsideTests
         Assert.IsType(next, phone.Tap(drop.ConfirmLocationCommand).Top.BindingContext);
         if (phone.Top.BindingContext is RoadSideDropPNonHappyPathViewModel far)
         {
-            Assert.Equal("Your Roadside Policy #RS-2000001", far.PolicyTitle);
+            Assert.Equal(product == "Road" ? "Your Roadside Policy #RS-2000001" : "Your Policy #PA-1000001-01", far.PolicyTitle);
             phone.Tap(far.OnCallCommand);
             Assert.Contains("[phone] dial 800-555-0130", phone.Printed);
             phone.Tap(far.OnOkCommand);

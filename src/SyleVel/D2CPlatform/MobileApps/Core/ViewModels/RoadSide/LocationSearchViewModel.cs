@@ -86,8 +86,8 @@ public class LocationSearchViewModel : PolicyBaseViewModel
             _pickupText = value;
             this.RaisePropertyChanged();
 
-            // Each text change starts a new search with no debounce, so results from an older,
-            // slower search can overwrite newer ones.
+            // Each text change starts a new search with no debounce; a search whose text has since
+            // changed drops its results, so an older, slower search cannot overwrite newer ones.
             GetPlacesCommand.Execute(value);
         }
     }
@@ -108,6 +108,9 @@ public class LocationSearchViewModel : PolicyBaseViewModel
         // Get updated data including distance from user to each retreived location
         foreach (GeoCodeLocation location in placeResult)
         {
+            // Without a last known location no distance can be measured: the places keep the
+            // search's order and show no distance.
+            if (userLocation == null) break;
             // Distance in miles from the last known location; e.g. 1.23456 mi shows as "1.23 mi"
             // while the full value drives sorting.
             var offsetBetweenLocations = Location.CalculateDistance(userLocation, new Location(location.Latitude, location.Longitude), DistanceUnits.Miles);
@@ -115,7 +118,7 @@ public class LocationSearchViewModel : PolicyBaseViewModel
             location.DistanceNumber = offsetBetweenLocations; // For sorting purposes
         }
         // An empty result leaves Places unchanged, so the old list stays visible.
-        if (placeResult != null && placeResult.Count > 0)
+        if (placeResult != null && placeResult.Count > 0 && placeText == PickupText)
         {
             // Sort by closest place distance to user
             var locList = placeResult.OrderBy(c => c.DistanceNumber);

@@ -32,6 +32,7 @@ public class RoadSideConfirmDropViewModel : PolicyBaseViewModel
     public readonly IEssentialsWrapper _essentialsService;
     private readonly IMessagingCenterWrapper _messagingCenter;
     private GeoCodeLocation _currentLocation;
+    private IDispatcherTimer _poolingTimer;
     private Dictionary<string, string> _logDetails = new Dictionary<string, string>() { { "FromPage", "Roadside Confirmation Page" } };
 
     public ReactiveCommand<Unit, Unit> RefreshCommand
@@ -182,9 +183,21 @@ public class RoadSideConfirmDropViewModel : PolicyBaseViewModel
 
     public override void ViewIsAppearing(object sender, EventArgs e)
     {
-        // Only logs the screen view; loading the request, subscribing and starting the status
-        // polling all happen in Init.
+        // Logs the screen view and resumes the status polling paused when the page was hidden;
+        // loading the request, subscribing and starting the polling all happen in Init.
         LoggingService.LogEvent(LogEventNames.Roadside_Confirm_Location_Screen_View);
+        _poolingTimer?.Start();
+    }
+
+    public override void ViewIsDisappearing(object sender, EventArgs e)
+    {
+        base.ViewIsDisappearing(sender, e);
+        // Polling pauses while the page is hidden; the search subscription ends when it is popped.
+        _poolingTimer?.Stop();
+        if (ViewModelPopping)
+        {
+            _messagingCenter.UnSubscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected");
+        }
     }
 
     public override async Task Init(NavModel initData)
@@ -220,10 +233,9 @@ public class RoadSideConfirmDropViewModel : PolicyBaseViewModel
 
     private void StartPooling()
     {
-        // The timer is held only by this local and is never stopped, so polling keeps going for
-        // the lifetime of the dispatcher timer, even after leaving the page. Each tick is another
-        // status call and another ArrivalTime update.
-        var timer = Application.Current.Dispatcher.CreateTimer();
+        // The timer is kept so that leaving the page stops it and showing it again restarts it.
+        // Each tick is another status call and another ArrivalTime update.
+        var timer = _poolingTimer = Application.Current.Dispatcher.CreateTimer();
         // Every 5 seconds the ETA is fetched again, e.g. 12 service calls per minute while the
         // timer runs.
         timer.Interval = TimeSpan.FromSeconds(5);
@@ -346,6 +358,7 @@ public class RoadSideConfirmDropViewModel : PolicyBaseViewModel
             {
                 // The popup is hidden before dialling so it is not left open behind the phone app.
                 _popupHelper.HidePopup();
+                LoggingService.LogEvent(LogEventNames.Roadside_Request_Complete_Click_Cancel);
                 // Cancelling is done by phoning the roadside line; the app itself sends no cancel
                 // request.
                 await CallDriver();
@@ -356,9 +369,7 @@ public class RoadSideConfirmDropViewModel : PolicyBaseViewModel
 
     private async Task CallDriver()
     {
-        // This logs the cancel-click event on every call, including when it comes from
-        // CallDriverCommand and not from the cancel popup.
-        LoggingService.LogEvent(LogEventNames.Roadside_Request_Complete_Click_Cancel);
+        // The cancel-click event is logged by the cancel popup, not here.
         ExecuteLogCallRoadsideNumberCommand();
 
         var phoneNumber = App.Settings.RoadsidePhone;

@@ -7,6 +7,7 @@ using SyleVel.D2CPlatform.Shared.Client.Features.RoadSideAssistance;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Services.Models;
+using System.Globalization;
 using System.Reactive;
 using SyleVel.D2CPlatform.MobileApps.Core.Constants;
 
@@ -117,10 +118,10 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
         }
         public async Task SetCurrentLocationByGPS()
         {
-            _currentLocation = await LoadCurrentLocationByGPS();
+            var gpsLocation = await LoadCurrentLocationByGPS();
             // A failed lookup passes null, which ApplyLocation ignores, so the previous location
-            // stays on screen.
-            ApplyLocation(_currentLocation, true);
+            // stays on screen and in the request.
+            ApplyLocation(gpsLocation, true);
         }
         public void ApplyLocation(GeoCodeLocation loc, bool updateText = true)
         {
@@ -174,9 +175,9 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
             {
                 return true;
             }
-            // The breakdown coordinates are stored as strings; double.Parse uses the current
-            // culture and throws on values it cannot read.
-            var targetLocation = new Microsoft.Maui.Devices.Sensors.Location(double.Parse(customerServiceRequest.ServiceLocation.Latitude), double.Parse(customerServiceRequest.ServiceLocation.Longitude));
+            // The breakdown coordinates are stored as invariant-culture strings; double.Parse reads
+            // them the same way and throws on values it cannot read.
+            var targetLocation = new Microsoft.Maui.Devices.Sensors.Location(double.Parse(customerServiceRequest.ServiceLocation.Latitude, CultureInfo.InvariantCulture), double.Parse(customerServiceRequest.ServiceLocation.Longitude, CultureInfo.InvariantCulture));
             var userLocation = new Microsoft.Maui.Devices.Sensors.Location(_currentLocation.Latitude, _currentLocation.Longitude);
 
             double distanceInMiles = Microsoft.Maui.Devices.Sensors.Location.CalculateDistance(targetLocation, userLocation, Microsoft.Maui.Devices.Sensors.DistanceUnits.Miles);
@@ -223,18 +224,18 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
                 // nothing is submitted from this screen.
                 customerServiceRequest.DropOffLocation = new NsdDropOffLocation
                 {
-                    Longitude = _currentLocation == null ? string.Empty : _currentLocation.Longitude.ToString(),
-                    Latitude = _currentLocation == null ? string.Empty : _currentLocation.Latitude.ToString(),
+                    Longitude = _currentLocation == null ? string.Empty : _currentLocation.Longitude.ToString(CultureInfo.InvariantCulture),
+                    Latitude = _currentLocation == null ? string.Empty : _currentLocation.Latitude.ToString(CultureInfo.InvariantCulture),
                 };
                 await _navigationService.PushViewModel<DriverContactInfoViewModel>(customerServiceRequest, true, false, false);
                 return;
             }
-            // The submit path fills the contact name by joining first and last name with no space.
+            // The submit path fills the contact name by joining first and last name with a space.
             customerServiceRequest.DropOffLocation = new NsdDropOffLocation
             {
-                Longitude = _currentLocation == null ? string.Empty : _currentLocation.Longitude.ToString(),
-                Latitude = _currentLocation == null ? string.Empty : _currentLocation.Latitude.ToString(),
-                Name = customerServiceRequest.CustomerInfo.FirstName + customerServiceRequest.CustomerInfo.LastName,
+                Longitude = _currentLocation == null ? string.Empty : _currentLocation.Longitude.ToString(CultureInfo.InvariantCulture),
+                Latitude = _currentLocation == null ? string.Empty : _currentLocation.Latitude.ToString(CultureInfo.InvariantCulture),
+                Name = customerServiceRequest.CustomerInfo.FirstName + " " + customerServiceRequest.CustomerInfo.LastName,
                 Phone = customerServiceRequest.CustomerInfo.Phone
             };
             // This no-button popup stays up during the submit and is hidden on both outcomes.

@@ -47,10 +47,9 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
             string phone = Policy.PolicyNumber;
             PolicyTitle = "Your Policy #" + phone;
 
-            // Without ancillary products, the title shows the main policy number.
-            if (!(Policy.AsPolicy()?.AncillaryProducts?.Count > 0)) return;
-            // Takes the first product named "road", ignoring case; if none matches, FirstOrDefault
-            // returns null and reading PolicyNumber throws.
+            // Without a roadside ancillary product, the title shows the main policy number.
+            if (!(Policy.AsPolicy()?.AncillaryProducts?.Any(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)) == true)) return;
+            // Takes the first product named "road", ignoring case.
             phone = Policy.AsPolicy().AncillaryProducts.FirstOrDefault(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)).PolicyNumber;
             PolicyTitle = "Your Roadside Policy #" + phone;
         }

@@ -13,6 +13,7 @@ using Services.Adapters;
 using Services.Models;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reactive;
 using System.Threading;
 using System.Threading.Tasks;
@@ -150,6 +151,14 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
         public override void ViewIsAppearing(object sender, EventArgs e)
         {
             searchOpen = false;
+            // Confirming drops the search subscription; it is taken up again (once) whenever this
+            // page shows, e.g. back from the next screen or after a failed submit.
+            _messagingCenter.UnSubscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected");
+            _messagingCenter.Subscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected", (arg1, arg2) =>
+            {
+                if (arg2 != null)
+                    ApplyLocation(arg2);
+            });
             LoggingService.LogEvent(LogEventNames.Roadside_Location_Screen_View, incAdalToken: true);
         }
 
@@ -191,10 +200,10 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
 
         public async Task SetCurrentLocationByGPS()
         {
-            _currentLocation = await LoadCurrentLocationByGPS();
+            var gpsLocation = await LoadCurrentLocationByGPS();
             // A null result is passed on; ApplyLocation ignores it and the previous location
             // stays.
-            ApplyLocation(_currentLocation, true);
+            ApplyLocation(gpsLocation, true);
         }
 
         public void ApplyLocation(GeoCodeLocation loc, bool useCurrentLocation = false)
@@ -237,8 +246,15 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
 
         private async Task ConfirmLocation()
         {
-            // Once confirmed, later search results must no longer change the location being
-            // submitted.
+            // Without a GPS fix or a place from search there is nothing to submit yet.
+            if (_currentLocation == null)
+            {
+                await NotifyUnknownLocation();
+                return;
+            }
+
+            // Once confirmed, later search results (from the next screens) must no longer change
+            // the location being submitted, until this page shows again.
             _messagingCenter.UnSubscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected");
 
             // An empty or null note is stored as an empty string, so the request never carries
@@ -258,8 +274,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
             {
                 customerServiceRequest.ServiceLocation = new NsdServiceLocation()
                 {
-                    Longitude = _currentLocation.Longitude.ToString(),
-                    Latitude = _currentLocation.Latitude.ToString()
+                    Longitude = _currentLocation.Longitude.ToString(CultureInfo.InvariantCulture),
+                    Latitude = _currentLocation.Latitude.ToString(CultureInfo.InvariantCulture)
                 };
 
             }
@@ -268,8 +284,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
 
                 customerServiceRequest.ServiceLocation = new NsdServiceLocation()
                 {
-                    Longitude = _currentLocation.Longitude.ToString(),
-                    Latitude = _currentLocation.Latitude.ToString(),
+                    Longitude = _currentLocation.Longitude.ToString(CultureInfo.InvariantCulture),
+                    Latitude = _currentLocation.Latitude.ToString(CultureInfo.InvariantCulture),
                     Name = customerServiceRequest.CustomerInfo.FirstName + " " + customerServiceRequest.CustomerInfo.LastName,
                     Phone = customerServiceRequest.CustomerInfo.Phone
                 };

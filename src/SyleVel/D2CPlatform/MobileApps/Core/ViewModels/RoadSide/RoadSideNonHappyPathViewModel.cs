@@ -47,12 +47,11 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
             var policyNo = Policy.PolicyNumber;
             PolicyTitle = $"Your Policy #{policyNo}";
 
-            // With add-on products, the title shows the roadside add-on's number rather than the
-            // main policy's.
-            if (Policy.AsPolicy()?.AncillaryProducts?.Count > 0)
+            // With a roadside add-on product, the title shows its number rather than the main
+            // policy's.
+            if (Policy.AsPolicy()?.AncillaryProducts?.Any(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)) == true)
             {
-                // Matched case-insensitively on "road"; if no product matches, FirstOrDefault
-                // gives null and reading PolicyNumber throws.
+                // Matched case-insensitively on "road".
                 policyNo = Policy.AsPolicy().AncillaryProducts.FirstOrDefault(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)).PolicyNumber;
                 PolicyTitle = $"Your Roadside Policy #{policyNo}";
             }

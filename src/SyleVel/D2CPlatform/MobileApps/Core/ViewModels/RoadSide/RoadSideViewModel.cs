@@ -295,8 +295,9 @@ public class RoadSideViewModel : PolicyBaseViewModel
             }
             return res;
         }
-        catch
+        catch (Exception e)
         {
+            LoggingService.LogException(e);
             return null;
         }
     }
@@ -538,7 +539,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
                 Make = vehicleModel.Make,
                 Model = vehicleModel.Model,
                 Vin = vehicleModel.VinSymbol,
-                Year = vehicleModel.Year.Value.ToString()
+                Year = vehicleModel.Year?.ToString()
             }
         };
         Dictionary<string, string> jsonFormatVehicle = new Dictionary<string, string> { { "Vehicle", JsonConvert.SerializeObject(customerServiceRequest.Vehicle) } };
