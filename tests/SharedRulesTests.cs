@@ -64,12 +64,13 @@ public class SharedRulesTests
     }
 
     [Fact]
-    public void ESignStatusIsCachedForTheSessionWhateverThePolicy()
+    public void ESignStatusIsCachedForTheSessionPerPolicy()
     {
         var phone = Phone.Start();
         Assert.True(Await(phone, () => Phone.Service<BaseViewModel>().GetESignStatusAsync(2001)).Value.Required);
         Backend.Current.Policy("PA-1000002").ESignatureStatus.Required = false;
-        Assert.True(Await(phone, () => Phone.Service<BaseViewModel>().GetESignStatusAsync(1001)).Value.Required);
+        Assert.True(Await(phone, () => Phone.Service<BaseViewModel>().GetESignStatusAsync(2001)).Value.Required);
+        Assert.False(Await(phone, () => Phone.Service<BaseViewModel>().GetESignStatusAsync(1001)).Value.Required);
     }
 
     [Fact]
