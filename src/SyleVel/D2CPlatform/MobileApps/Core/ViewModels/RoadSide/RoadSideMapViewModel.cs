@@ -136,16 +136,21 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
 
             // Subscribed before the GPS lookup so a place picked on the search page is applied
             // even while GPS is still pending.
-            _messagingCenter.Subscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected", (arg1, arg2) =>
-            {
-                if (arg2 != null)
-                    ApplyLocation(arg2);
-            });
+            SubscribeToLocationSelected();
             // GPS result may arrive after a search pick and then overwrite it, because both go
             // through ApplyLocation.
             _currentLocation = await LoadCurrentLocationByGPS();
             if (_currentLocation != null)
                 ApplyLocation(_currentLocation, true);
+        }
+
+        private void SubscribeToLocationSelected()
+        {
+            _messagingCenter.Subscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected", (arg1, arg2) =>
+            {
+                if (arg2 != null)
+                    ApplyLocation(arg2);
+            });
         }
 
         public override void ViewIsAppearing(object sender, EventArgs e)
@@ -154,11 +159,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
             // Confirming drops the search subscription; it is taken up again (once) whenever this
             // page shows, e.g. back from the next screen or after a failed submit.
             _messagingCenter.UnSubscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected");
-            _messagingCenter.Subscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected", (arg1, arg2) =>
-            {
-                if (arg2 != null)
-                    ApplyLocation(arg2);
-            });
+            SubscribeToLocationSelected();
             LoggingService.LogEvent(LogEventNames.Roadside_Location_Screen_View, incAdalToken: true);
         }
 
