@@ -393,7 +393,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
         }
 
         /// <summary>
-        /// This command is private and is never assigned in the code shown here.
+        /// This command is private and is never assigned.
         /// </summary>
         private ReactiveCommand<Tuple<ReinstatementDetailsModel, ESignatureStatusModel>, Unit>
             CheckNotificationsCommand
@@ -737,8 +737,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
         /// </summary>
         private async void ExecuteCloseCommandAsync()
         {
-            LogEventName logEventName = LogEventNames.Home_Brand_Return;
-            LoggingService.LogEvent(logEventName);
+            LoggingService.LogEvent(LogEventNames.Home_Brand_Return);
 
             BigRedButtonIsVisible = false;
         }
@@ -820,7 +819,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
             // The welcome message, both feature flags and the e-sign lookup are started here
             // before any of them is awaited, so they run in parallel. Each one is awaited further
             // down, before its result is used.
-            var policyAddressTask = SetWelcomeMessage();
+            var welcomeMessageTask = SetWelcomeMessage();
 
             var enableCvFeature = _featureManager.IsEnabledAsync("EnableCVPolicy");
             var enablePushFeature = _featureManager.IsEnabledAsync("EnablePushNotifications");
@@ -844,7 +843,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
 
             // The local brand and product flags above need none of these results, which is why
             // they are computed before the awaits.
-            await policyAddressTask;
+            await welcomeMessageTask;
 
             var enableCVPolicy = await enableCvFeature;
             var airshipPushNotificationFeatureFlagEnabled = await enablePushFeature;
@@ -886,8 +885,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
             {
                 // True for every channel but Agency (FieldSales included), so only agency
                 // policies get the independent-agent message.
-                bool isAgencyOrFieldSales = !isDistChanAgency || Policy ?.DistributionChannel == Channel.FieldSales;
-                BigRedButtonMessage = isAgencyOrFieldSales
+                bool isNonAgencyChannel = !isDistChanAgency || Policy ?.DistributionChannel == Channel.FieldSales;
+                BigRedButtonMessage = isNonAgencyChannel
                     ? isDA
                         ? AppResources.BigRedButtonMessageDirectAuto
                         : AppResources.BigRedButtonMessageCVDirect
@@ -980,17 +979,15 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
                     // seconds.
                     timer.Elapsed += OnTimedEvent;
 
-                    var notificationCardFactory =
+                    var successCard =
                         await NotificationCardFactory.Build(NotificationType.ReinstatementSuccess);
 
-                    NotificationCard = notificationCardFactory.GetCard();
-                    NotificationCardIsVisible = notificationCardFactory != null;
+                    NotificationCard = successCard.GetCard();
+                    NotificationCardIsVisible = successCard != null;
                 }
 
 
-                var shouldCheckAgentFeatureFlagTask =
-                    _featureManager.IsEnabledAsync("DisplayMyAgentOnDashboard");
-                if (await shouldCheckAgentFeatureFlagTask)
+                if (await _featureManager.IsEnabledAsync("DisplayMyAgentOnDashboard"))
                 {
                     // With the flag on, the agent section is hidden only for JALTARIX policies
                     // outside the Agency channel. With the flag off, AgentChannelVisibility keeps
@@ -1007,8 +1004,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
                 PageState = LayoutState.None;
 
 
-                var cvPolicyVisibilityFeatureFlagTask = _featureManager.IsEnabledAsync("EnableCVPolicy");
-                var enableCVPolicy = await cvPolicyVisibilityFeatureFlagTask;
+                var enableCVPolicy = await _featureManager.IsEnabledAsync("EnableCVPolicy");
                 CvPolicyVisibility = (App.IsBrandJALTARIX || App.IsBrandDirectAuto) && isCV && enableCVPolicy;
                 DetectIsSingleIDCardPDF(CurrentTerm);
 
@@ -1186,9 +1182,9 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
 
         private async Task RefreshPaymentCard()
         {
-            // A null factory means there is no payment due card, so the card is hidden.
-            var notificationCardFactory = await NotificationCardFactory.Build(NotificationType.PaymentDue);
-            if (notificationCardFactory == null)
+            // A null card means there is no payment due card, so the card is hidden.
+            var paymentCard = await NotificationCardFactory.Build(NotificationType.PaymentDue);
+            if (paymentCard == null)
             {
                 NotificationCardIsVisible = false;
                 return;
@@ -1201,8 +1197,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
                 return;
             }
 
-            NotificationCard = notificationCardFactory.GetCard();
-            NotificationCardIsVisible = notificationCardFactory != null;
+            NotificationCard = paymentCard.GetCard();
+            NotificationCardIsVisible = paymentCard != null;
             // A title of exactly $0.00 means nothing is due, so both the card and pay now are
             // hidden.
             if (NotificationCard.Title == "$0.00")
@@ -1213,13 +1209,13 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
 
             // AutoPayBillingDetails comes from the session. This reads AmountDue from it directly,
             // with no null check.
-            bool amountDue = AutoPayBillingDetails.AmountDue > 0;
-            if (!amountDue) return;
+            bool hasAmountDue = AutoPayBillingDetails.AmountDue > 0;
+            if (!hasAmountDue) return;
 
-            var policy = Policy?.Flags?.ShowAsPaidInFull;
+            var showAsPaidInFull = Policy?.Flags?.ShowAsPaidInFull;
             // Pay now is cleared only when an amount is due and the policy is flagged paid in
             // full.
-            if (!(policy != null && policy.Value)) return;
+            if (!(showAsPaidInFull != null && showAsPaidInFull.Value)) return;
 
             PaynowIsVisible = false;
         }
@@ -1331,15 +1327,13 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
 
         private async Task ExecutePolicyDetailCommandAsync(PolicyModel policy)
         {
-            LogEventName logEventName = LogEventNames.Policies_Home_Click;
-            LoggingService.LogEvent(logEventName);
+            LoggingService.LogEvent(LogEventNames.Policies_Home_Click);
             await _navigationService.PushViewModel<PolicyDetailsViewModel>(policy);
         }
 
         private async Task ExecuteViewAllPaymentsCommandAsync()
         {
-            LogEventName logEventName = LogEventNames.Home_View_All_Payments;
-            LoggingService.LogEvent(logEventName);
+            LoggingService.LogEvent(LogEventNames.Home_View_All_Payments);
 
             // The feature flag decides which payments screen opens.
             if (await _featureManager.IsEnabledAsync("EnableAutomaticPayments"))
@@ -1354,8 +1348,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
 
         private async Task ExecuteRoadSideCommandAsync()
         {
-            LogEventName logEventName = LogEventNames.Home_Roadside_Click;
-            LoggingService.LogEvent(logEventName);
+            LoggingService.LogEvent(LogEventNames.Home_Roadside_Click);
 
             if (await _featureManager.IsEnabledAsync("RoadsideDay2"))
             {
@@ -1376,8 +1369,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
 
         private async Task ExecuteClaimsCommandAsync()
         {
-            LogEventName logEventName = LogEventNames.Home_Claims_Clicks;
-            LoggingService.LogEvent(logEventName);
+            LoggingService.LogEvent(LogEventNames.Home_Claims_Clicks);
             await _navigationService.PushViewModel<ClaimsViewModel>();
         }
 
@@ -1387,13 +1379,11 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
             // cases.
             if (ReinstatementIsEligible)
             {
-                LogEventName logEventName = LogEventNames.Home_Pay_Now_Recent_Payments;
-                LoggingService.LogEvent(logEventName);
+                LoggingService.LogEvent(LogEventNames.Home_Pay_Now_Recent_Payments);
             }
             else
             {
-                LogEventName logEventName = LogEventNames.Home_Reinstate_Now;;
-                LoggingService.LogEvent(logEventName);
+                LoggingService.LogEvent(LogEventNames.Home_Reinstate_Now);
             }
             await _paymentFlowService.ExecutePaymentFlow(ReinstatementDetails, CurrentTerm, RenewalTerm,
                 BillingDetails, RenewalBillingDetails, IsRenewalAvailable);
@@ -1438,8 +1428,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
             {
                 return;
             }
-            LogEventName logEventName = LogEventNames.Home_ID_Card_Click;
-            LoggingService.LogEvent(logEventName);
+            LoggingService.LogEvent(LogEventNames.Home_ID_Card_Click);
 
             // Base policy ID Card
             await _idCardSvc.HandleIDCardClick(CurrentTerm);
