@@ -160,26 +160,26 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
             // long as the view model is alive, and the check stops a second registration.
             if (!WeakReferenceMessenger.Default.IsRegistered<BaseViewModelMessage>(this))
             {
-                WeakReferenceMessenger.Default.Register<BaseViewModelMessage>(this, (r, a) =>
+                WeakReferenceMessenger.Default.Register<BaseViewModelMessage>(this, (recipient, message) =>
                 {
                     // Messages are told apart by comparing Value with the enum names as strings,
                     // so a Value with any other text is ignored.
-                    if (a.Value == BaseViewModelMessageEnums.ShowBackButton.ToString())
+                    if (message.Value == BaseViewModelMessageEnums.ShowBackButton.ToString())
                     {
                         // Top-level screens keep the back button hidden whatever the message asks
                         // for.
-                        if (viewmodelsWithoutBackArrow.Contains(this?.GetType()))
+                        if (viewmodelsWithoutBackArrow.Contains(GetType()))
                         {
                             IsBackButtonVisible = false;
                         }
                         else
                         {
-                            IsBackButtonVisible = a.ShowBackButton;
+                            IsBackButtonVisible = message.ShowBackButton;
                         }
                     }
-                    else if (a.Value == BaseViewModelMessageEnums.ViewModelPopped.ToString())
+                    else if (message.Value == BaseViewModelMessageEnums.ViewModelPopped.ToString())
                     {
-                        ViewModelPopping = a.ViewPopping;
+                        ViewModelPopping = message.ViewPopping;
                     }
                 });
             }
@@ -191,7 +191,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
                 _essentials.OpenBrowser(new Uri(AppSettings.CaliforniaPolicyUrl)));
             PrivacySecurityCommand = ReactiveCommand.CreateFromTask(() =>
                 _essentials.OpenBrowser(new Uri(AppSettings.PrivacyAndSecurityUrl)));
-            CallCommand = ReactiveCommand.Create<string>(str => { _essentials.PlacePhoneCall(str); });
+            CallCommand = ReactiveCommand.Create<string>(phoneNumber => { _essentials.PlacePhoneCall(phoneNumber); });
             GetAppVersionNumber();
         }
 
@@ -217,10 +217,10 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
 
         public virtual void ViewIsAppearing(object sender, EventArgs e)
         {
-            var viewtoCheck = _navigationService.CurrentPage;
+            var currentPage = _navigationService.CurrentPage;
             // No session tracking is started when there is no current page or the login page is
             // showing, and the same flag is passed on to the connectivity listener.
-            var disableTimeout = viewtoCheck == null || viewtoCheck is LoginView || viewtoCheck is LoginView_JALTARIX;
+            var disableTimeout = currentPage == null || currentPage is LoginView || currentPage is LoginView_JALTARIX;
 
             if (!App.SessionMgr.IsSessionTracking() && !disableTimeout)
             {
@@ -264,11 +264,11 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
 
         public List<CoverageExtendedModel> ConvertCoverage(List<CoverageModel> list, IPolicy policy)
         {
-            List<CoverageExtendedModel> model = new List<CoverageExtendedModel>();
+            List<CoverageExtendedModel> coverages = new List<CoverageExtendedModel>();
             // A null list gives an empty result, never null.
             if (list is null)
             {
-                return model;
+                return coverages;
             }
 
             foreach (var item in list)
@@ -296,10 +296,10 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels
                     continue;
                 }
 
-                model.Add(new CoverageExtendedModel(item, policy));
+                coverages.Add(new CoverageExtendedModel(item, policy));
             }
 
-            return model; 
+            return coverages; 
         }
 
         /// <summary>

@@ -110,8 +110,7 @@ public class NotificationsViewModel : PolicyBaseViewModel
     public override async Task Init(NavModel initData)
     {
         await base.Init(initData);
-        var notifications = _notificationService.Notifications;
-        this.Notifications = new ObservableCollection<global::Services.Models.NotificationModel>(notifications.ToList());
+        this.Notifications = new ObservableCollection<global::Services.Models.NotificationModel>(_notificationService.Notifications.ToList());
     }
 
     /// <summary>
