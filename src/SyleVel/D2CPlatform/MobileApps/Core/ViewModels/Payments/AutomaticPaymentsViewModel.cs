@@ -177,13 +177,13 @@ public class AutomaticPaymentsViewModel : PolicyBaseViewModel
                             : string.Empty;
                 }
 
-                var cancellationList = await GetPaymentScheduleAsync();
+                var scheduledInstallments = await GetPaymentScheduleAsync();
 
                 // A null or empty schedule leaves the previous items and the availability flag as
                 // they were.
-                if (cancellationList?.Count > 0)
+                if (scheduledInstallments?.Count > 0)
                 {
-                    ScheduledInstallmentItems = cancellationList;
+                    ScheduledInstallmentItems = scheduledInstallments;
                     IsPaymentScheduleAvailable = true;
                 }
             }
@@ -287,14 +287,14 @@ public class AutomaticPaymentsViewModel : PolicyBaseViewModel
                 // This blocks a thread-pool thread for 500 ms before the history request.
                 System.Threading.Thread.Sleep(500);
 
-                var paymentHistoryTask = await _networkCache.GetPaymentHistoryAsync(Policy?.PolicyNumber);
+                var paymentHistory = await _networkCache.GetPaymentHistoryAsync(Policy?.PolicyNumber);
 
-                if (paymentHistoryTask.Successful)
+                if (paymentHistory.Successful)
                 {
                     // The recent payments view model is rebuilt only on a successful response.
                     // After a failure the previous list stays.
                     RecentPayments = new RecentPaymentsListViewModel(Policy);
-                    RecentPayments.GetCurrentPaymentHistoryData(paymentHistoryTask.Items.ToList());
+                    RecentPayments.GetCurrentPaymentHistoryData(paymentHistory.Items.ToList());
                 }
 
                 if (Policy?.Flags?.ShowAsPaidInFull == true)

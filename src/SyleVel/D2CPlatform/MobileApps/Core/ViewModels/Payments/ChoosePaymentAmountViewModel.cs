@@ -543,13 +543,13 @@ public class ChoosePaymentAmountViewModel : PaymentBaseViewModel
                 async values =>
                 {
                     decimal otherAmnt = decimal.Round(values.otherAmount, 2);
-                    decimal paymtAmnt = values.bd?.RemainingBalance ?? 0;
+                    decimal remainingBalance = values.bd?.RemainingBalance ?? 0;
 
                     // The warning compares the rounded other amount with the remaining balance,
                     // not the amount due. For example, 50.004 rounds to 50.00, and against a
                     // balance of 120.00 the warning shows. With no billing details the balance
                     // counts as 0, so only a negative amount would warn.
-                    DisplayLessThanFullAmountWarning = OtherAmountChecked && otherAmnt < paymtAmnt;
+                    DisplayLessThanFullAmountWarning = OtherAmountChecked && otherAmnt < remainingBalance;
 
                     if (OtherAmountChecked)
                     {
@@ -584,7 +584,7 @@ public class ChoosePaymentAmountViewModel : PaymentBaseViewModel
                         // Amounts above the remaining balance set this flag, and Submit then
                         // returns without a popup, so the view must show the limit message itself.
                         // It is cleared whenever the other-amount option is not selected.
-                        IsRestrictOtherAmount = otherAmnt > paymtAmnt;
+                        IsRestrictOtherAmount = otherAmnt > remainingBalance;
                     }
                     else
                     {
@@ -647,11 +647,10 @@ public class ChoosePaymentAmountViewModel : PaymentBaseViewModel
         await base.Init(initData);
         if (initData is not null)
         {
-            var data = initData;
-            // The navigation data is cast directly, so it must carry a BillingDetailsModel and a
-            // PolicyModel. Setting the billing details here triggers the amount subscription.
-            this.PaymentBillingDetails = (BillingDetailsModel)data.BillingDetails;
-            this.policyModel = (PolicyModel)data.Policy;
+            // The policy is cast directly, so the navigation data must carry a PolicyModel.
+            // Setting the billing details here triggers the amount subscription.
+            this.PaymentBillingDetails = initData.BillingDetails;
+            this.policyModel = (PolicyModel)initData.Policy;
         }
 
         if (App.IsBrandJALTARIX360)

@@ -53,7 +53,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 		}
 
 		private bool displayLessThanFullAmountWarning = true;
-		private bool _displayLessThanFullAmountWarning
+		private bool DisplayLessThanFullAmountWarning
 		{
 			get => displayLessThanFullAmountWarning;
 			set
@@ -64,7 +64,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 				}
 				displayLessThanFullAmountWarning = value;
 
-				this.RaisePropertyChanged(nameof(this._displayLessThanFullAmountWarning));
+				this.RaisePropertyChanged(nameof(DisplayLessThanFullAmountWarning));
 			}
 		}
 
@@ -156,7 +156,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 		}
 
 		[Reactive]
-		private bool _allPaymentMethodsExpired
+		private bool AllPaymentMethodsExpired
 		{
 			get => allPaymentMethodsExpired;
 			set
@@ -166,7 +166,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 					return;
 				}
 				this.RaiseAndSetIfChanged(ref allPaymentMethodsExpired, value);
-				this.RaisePropertyChanged(nameof(_allPaymentMethodsExpired));
+				this.RaisePropertyChanged(nameof(AllPaymentMethodsExpired));
 			}
 		}
 
@@ -251,7 +251,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 			var hasSavedMethod = this.WhenAnyValue(
 				x => x.HasSavedPayments,
 				x => x.SelectedPaymentMethod,
-				x=>x._allPaymentMethodsExpired,
+				x=>x.AllPaymentMethodsExpired,
 				(hasSavedPayments, selectedPayment, allExpired) => (hasSavedPayments && selectedPayment != null)|| allExpired);
 			NextCommand = ReactiveCommand.CreateFromTask(NavigateToPaymentSubmission, hasSavedMethod);
 			PaymentSelectedCommand = ReactiveCommand.Create<PaymentMethodModel>(PaymentSelected);
@@ -280,7 +280,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 				if (displayDataObj.ContainsKey("DisplayLessThanFullAmountWarning"))
 				{
 					// This cast throws if the value under the key is not a bool.
-					_displayLessThanFullAmountWarning = (bool)displayDataObj["DisplayLessThanFullAmountWarning"];
+					DisplayLessThanFullAmountWarning = (bool)displayDataObj["DisplayLessThanFullAmountWarning"];
 				}
 			}
 		}
@@ -347,8 +347,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 						// This runs on the main thread, after HasSavedPayments has already been
 						// set to true, so for a short time Next can be enabled before the
 						// all-expired state is known.
-						_allPaymentMethodsExpired = PaymentMethods?.All(x => x.IsExpired.GetValueOrDefault()) == true;
-						if(_allPaymentMethodsExpired)
+						AllPaymentMethodsExpired = PaymentMethods?.All(x => x.IsExpired.GetValueOrDefault()) == true;
+						if(AllPaymentMethodsExpired)
 						{
 							// Only when every shown method has expired, the visible list is
 							// rebuilt from the full filtered list, not the two-item cut, and all
@@ -424,7 +424,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 
 		async Task NavigateToPaymentSubmission()
 		{
-			if(_allPaymentMethodsExpired)
+			if(AllPaymentMethodsExpired)
 			{
 				await _navigationService.PushViewModel<AddPaymentMethodViewModel>(
 					new NavModel
@@ -443,7 +443,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 			var dataObj = new Dictionary<string, object>();
 			// The warning flag from Init is forwarded under the same key it arrived with, so the
 			// submission screen reads the same dictionary shape.
-			dataObj.Add("DisplayLessThanFullAmountWarning", _displayLessThanFullAmountWarning);
+			dataObj.Add("DisplayLessThanFullAmountWarning", DisplayLessThanFullAmountWarning);
 
 			// The chosen method is stored in the session before navigating, so the next screen and
 			// a later SetupUI both read it from the "PaymentState" key.

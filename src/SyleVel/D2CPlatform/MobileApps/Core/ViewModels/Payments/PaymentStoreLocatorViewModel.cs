@@ -41,7 +41,7 @@ public class DraftDates
 }
 
 /// <summary>
-/// Handles logic for <see cref="PaymentStoreLocatorPage"/>
+/// Handles logic for <see cref="Views.Payments.PaymentStoreLocatorView"/>
 /// </summary>
 /// <seealso cref="SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments.PaymentBaseViewModel" />
 public class PaymentStoreLocatorViewModel : PaymentBaseViewModel
@@ -84,7 +84,7 @@ public class PaymentStoreLocatorViewModel : PaymentBaseViewModel
 
         // Only DoneCommand failures are logged; errors from GetDirectionsCommand go to its own
         // ThrownExceptions, which nothing here observes.
-        ObservableExtensions.Subscribe<Exception>(DoneCommand.ThrownExceptions, exception =>
+        DoneCommand.ThrownExceptions.Subscribe(exception =>
         {
             LoggingService.LogException(exception);
         });
