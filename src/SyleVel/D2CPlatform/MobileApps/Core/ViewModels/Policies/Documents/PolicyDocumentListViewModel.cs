@@ -16,7 +16,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Policies.Documents;
 /// </summary>
 public class PolicyDocumentListViewModel : PolicyBaseViewModel
 {
-    private IPolicy _selectedPolicyTermValue;
+    private IPolicy _selectedPolicyTerm;
     private ReactiveCommand<PolicyDocumentModel, Unit> _policyDocumentCommand;
     private List<PolicyDocumentModel> _documents;
     
@@ -29,18 +29,18 @@ public class PolicyDocumentListViewModel : PolicyBaseViewModel
     /// <summary>
     /// Held only so it can be handed on to the document page; nothing on this screen reads it.
     /// </summary>
-    private IPolicy _selectedPolicyTerm
+    private IPolicy SelectedPolicyTerm
     {
-        get => this._selectedPolicyTermValue;
+        get => this._selectedPolicyTerm;
         set
         {
-            if (Equals(this._selectedPolicyTermValue, value))
+            if (Equals(this._selectedPolicyTerm, value))
             {
                 return;
             }
 
-            this._selectedPolicyTermValue = value;
-            this.RaisePropertyChanged(nameof(_selectedPolicyTerm));
+            this._selectedPolicyTerm = value;
+            this.RaisePropertyChanged(nameof(SelectedPolicyTerm));
         }
     }
 
@@ -94,7 +94,7 @@ public class PolicyDocumentListViewModel : PolicyBaseViewModel
 
             if (initData.Policy is IPolicy selectedPolicyTerm)
             {
-                this._selectedPolicyTerm = selectedPolicyTerm;
+                this.SelectedPolicyTerm = selectedPolicyTerm;
             }
         }
     }
@@ -112,7 +112,7 @@ public class PolicyDocumentListViewModel : PolicyBaseViewModel
         await this._navigationService.PushViewModel<PolicyDocumentViewModel>(new NavModel
         {
             Data = document,
-            Policy = this._selectedPolicyTerm
+            Policy = this.SelectedPolicyTerm
         });
 
         this.PageState = LayoutState.None;

@@ -14,8 +14,6 @@ using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using System.Net.Http.Json;
 using System.Reactive;
-using Action = System.Action;
-using Comparer = System.Collections.Generic.Comparer<SyleVel.D2CPlatform.Shared.Client.Features.Policy.Shared.PolicyModel>;
 
 namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Policies.Documents;
 
@@ -27,9 +25,9 @@ public class PolicyDocumentViewModel : PolicyBaseViewModel
 {
     private readonly ILoggingService _loggingService;
     private readonly IFileService _fileService;
-    private PolicyDocumentModel _documentValue;
-    private IPolicy _selectedPolicyTermValue;
-    private bool _isContractDocValue;
+    private PolicyDocumentModel _document;
+    private IPolicy _selectedPolicyTerm;
+    private bool _isContractDoc;
     private ReactiveCommand<Unit, Unit> _saveDocumentCommand;
     private string _pdfPath;
     private string _loadingText;
@@ -44,48 +42,48 @@ public class PolicyDocumentViewModel : PolicyBaseViewModel
         this.SaveDocumentCommand = ReactiveCommand.CreateFromTask(this.ExecuteSaveDocumentCommand);
     }
 
-    private PolicyDocumentModel _document
+    private PolicyDocumentModel Document
     {
-        get => this._documentValue;
+        get => this._document;
         set
         {
-            if (Equals(this._documentValue, value))
+            if (Equals(this._document, value))
             {
                 return;
             }
 
-            this._documentValue = value;
-            this.RaisePropertyChanged(nameof(_document));
+            this._document = value;
+            this.RaisePropertyChanged(nameof(Document));
         }
     }
     
-    private IPolicy _selectedPolicyTerm
+    private IPolicy SelectedPolicyTerm
     {
-        get => this._selectedPolicyTermValue;
+        get => this._selectedPolicyTerm;
         set
         {
-            if (Equals(this._selectedPolicyTermValue, value))
+            if (Equals(this._selectedPolicyTerm, value))
             {
                 return;
             }
 
-            this._selectedPolicyTermValue = value;
-            this.RaisePropertyChanged(nameof(_selectedPolicyTerm));
+            this._selectedPolicyTerm = value;
+            this.RaisePropertyChanged(nameof(SelectedPolicyTerm));
         }
     }
     
-    private bool _isContractDoc
+    private bool IsContractDoc
     {
-        get => this._isContractDocValue;
+        get => this._isContractDoc;
         set
         {
-            if (this._isContractDocValue == value)
+            if (this._isContractDoc == value)
             {
                 return;
             }
 
-            this._isContractDocValue = value;
-            this.RaisePropertyChanged(nameof(_isContractDoc));
+            this._isContractDoc = value;
+            this.RaisePropertyChanged(nameof(IsContractDoc));
         }
     }
     
@@ -143,16 +141,16 @@ public class PolicyDocumentViewModel : PolicyBaseViewModel
         {
             // Flag1 marks a contract document; a missing flag is treated as false. The flag is
             // passed to both the PDF build and the save call.
-            this._isContractDoc = initData.Flag1 ?? false;
+            this.IsContractDoc = initData.Flag1 ?? false;
 
             if (initData.Data is PolicyDocumentModel docModel)
             {
-                this._document = docModel;
+                this.Document = docModel;
             }
 
             if (initData.Policy is IPolicy selectedPolicyTerm)
             {
-                this._selectedPolicyTerm = selectedPolicyTerm;
+                this.SelectedPolicyTerm = selectedPolicyTerm;
             }
         }
         else
@@ -162,7 +160,7 @@ public class PolicyDocumentViewModel : PolicyBaseViewModel
 
         // With no document there is nothing to render. The page stays in Loading because this
         // return comes before the try/finally.
-        if (this._document == null)
+        if (this.Document == null)
         {
             return;
         }
@@ -185,8 +183,8 @@ public class PolicyDocumentViewModel : PolicyBaseViewModel
 
         try
         {
-            var pdfPath = await this._fileService.SetPolicyDocPdfValue(this._document, this._isContractDoc,
-                this._selectedPolicyTerm);
+            var pdfPath = await this._fileService.SetPolicyDocPdfValue(this.Document, this.IsContractDoc,
+                this.SelectedPolicyTerm);
 
             // An empty or blank path means no PDF was produced. It goes through the same error
             // popup as an exception, which also leaves the page.
@@ -224,11 +222,11 @@ public class PolicyDocumentViewModel : PolicyBaseViewModel
     }
 
     /// <summary>
-    /// _selectedPolicyTerm is not passed here, unlike the PDF build in Init.
+    /// SelectedPolicyTerm is not passed here, unlike the PDF build in Init.
     /// </summary>
     private async Task ExecuteSaveDocumentCommand()
     {
-        await this._fileService.SaveAndOpenPolicyDocument(this._document, this._isContractDoc);
+        await this._fileService.SaveAndOpenPolicyDocument(this.Document, this.IsContractDoc);
     }
 
     private void ShowError()
