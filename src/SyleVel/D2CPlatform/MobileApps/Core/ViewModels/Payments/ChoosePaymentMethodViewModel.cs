@@ -70,7 +70,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 
 		#endregion
 
-		#region Reative Properties
+		#region Reactive Properties
 
 		private PaymentMethodModel selectedPaymentMethod;
 		private PaymentModel billingState;
@@ -248,12 +248,12 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments
 			// Next is enabled when a method is selected from a non-empty list, or when every
 			// method has expired; in the expired case Next goes to adding a new method rather than
 			// to submission.
-			var hasSavedMethod = this.WhenAnyValue(
+			var canGoNext = this.WhenAnyValue(
 				x => x.HasSavedPayments,
 				x => x.SelectedPaymentMethod,
 				x=>x.AllPaymentMethodsExpired,
 				(hasSavedPayments, selectedPayment, allExpired) => (hasSavedPayments && selectedPayment != null)|| allExpired);
-			NextCommand = ReactiveCommand.CreateFromTask(NavigateToPaymentSubmission, hasSavedMethod);
+			NextCommand = ReactiveCommand.CreateFromTask(NavigateToPaymentSubmission, canGoNext);
 			PaymentSelectedCommand = ReactiveCommand.Create<PaymentMethodModel>(PaymentSelected);
 			AddPaymentMethodCommand = ReactiveCommand.CreateFromTask(NavigateToAddNewPaymentMethod);
 			DeletePaymentMethodCommand = ReactiveCommand.Create<PaymentMethodModel>(DeletePaymentMethod);

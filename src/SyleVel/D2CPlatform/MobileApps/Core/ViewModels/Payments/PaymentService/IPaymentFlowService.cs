@@ -7,6 +7,6 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Payments.PaymentService
 {
     public interface IPaymentFlowService
     {
-        Task ExecutePaymentFlow(ReinstatementDetailsModel reinstatementDetails, PolicyModel policy, PolicyModel renewalPolicy, BillingDetailsModel billingDetails, BillingDetailsModel renewalDetails, bool IsRenewalAvailable);
+        Task ExecutePaymentFlow(ReinstatementDetailsModel reinstatementDetails, PolicyModel policy, PolicyModel renewalPolicy, BillingDetailsModel billingDetails, BillingDetailsModel renewalDetails, bool isRenewalAvailable);
     }
 }

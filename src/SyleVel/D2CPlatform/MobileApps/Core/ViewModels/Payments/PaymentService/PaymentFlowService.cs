@@ -21,7 +21,7 @@ public class PaymentFlowService : IPaymentFlowService
     /// Picks the next screen: reinstatement for a cancelled policy with money owed, otherwise the
     /// payment amount chooser.
     /// </summary>
-    public async Task ExecutePaymentFlow(ReinstatementDetailsModel reinstatementDetails, PolicyModel policy, PolicyModel? renewalPolicy, BillingDetailsModel? billingDetails, BillingDetailsModel? renewalDetails, bool IsRenewalAvailable)
+    public async Task ExecutePaymentFlow(ReinstatementDetailsModel reinstatementDetails, PolicyModel policy, PolicyModel? renewalPolicy, BillingDetailsModel? billingDetails, BillingDetailsModel? renewalDetails, bool isRenewalAvailable)
     {
         // Check if policy is cancelled and reinstatement details exist
         if (policy?.Flags?.IsCancelled == true && reinstatementDetails != null && (reinstatementDetails.AmountDueToReinstate > 0 || reinstatementDetails.OutstandingBalance > 0))
@@ -44,11 +44,11 @@ public class PaymentFlowService : IPaymentFlowService
         else
         {
             // With nothing due on the current term, or no current billing details, the renewal
-            // policy and its billing are shown when IsRenewalAvailable is true.
+            // policy and its billing are shown when isRenewalAvailable is true.
             await _navigationService.PushViewModel<ChoosePaymentAmountViewModel>(new NavModel
             {
-                Policy = IsRenewalAvailable ? renewalPolicy : policy,
-                BillingDetails = IsRenewalAvailable ? renewalDetails : billingDetails
+                Policy = isRenewalAvailable ? renewalPolicy : policy,
+                BillingDetails = isRenewalAvailable ? renewalDetails : billingDetails
             });
         }
     }
