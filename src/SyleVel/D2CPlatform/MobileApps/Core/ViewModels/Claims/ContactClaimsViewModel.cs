@@ -50,8 +50,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Claims
         {
             // A false result means the device could not dial; only then is the clipboard fallback
             // offered, and nothing is logged.
-            var actions = _essentialsService.PlacePhoneCall(AppSettings.ClaimsDepartmentPhone);
-            if (!actions)
+            var callPlaced = _essentialsService.PlacePhoneCall(AppSettings.ClaimsDepartmentPhone);
+            if (!callPlaced)
             {
                 await _popupHelper.ShowPopup(new PopUpConfigModel()
                 {

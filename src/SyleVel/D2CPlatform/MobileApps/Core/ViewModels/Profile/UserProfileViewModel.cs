@@ -121,26 +121,25 @@ public class UserProfileViewModel : PolicyBaseViewModel
 
     private async Task LoadContact()
     {
-        var state = Service<StateManagerContainer>();
         // Replaces Policy with the current term each load; when none is found Policy becomes null
         // and the fields keep their previous values.
         Policy = await PolicyHelpers.GetPolicyByTerm(PolicyTerm.CurrentTerm);
 
         if (Policy is not null)
         {
-            if (Policy.ContactInformation is { } ct)
+            if (Policy.ContactInformation is { } contact)
             {
-                FirstName = ct.FirstName;
-                LastName = ct.LastName;
-                EmailAddress = ct.EmailAddress;
+                FirstName = contact.FirstName;
+                LastName = contact.LastName;
+                EmailAddress = contact.EmailAddress;
                 // Builds a two- or three-line address: the secondary line is included only when
                 // non-empty, e.g. "1 Main St\r\nApt 2 \nSpringfield, IL 62701".
-                Address = $"{ct.HomeAddress.Address}\r\n" +
-                          $"{(!string.IsNullOrEmpty(ct.HomeAddress.SecondaryAddress) ? $"{ct.HomeAddress.SecondaryAddress} {Environment.NewLine}" : string.Empty)}" +
-                          $"{ct.HomeAddress.City}, {ct.HomeAddress.State} {ct.HomeAddress.ZipCode}";
+                Address = $"{contact.HomeAddress.Address}\r\n" +
+                          $"{(!string.IsNullOrEmpty(contact.HomeAddress.SecondaryAddress) ? $"{contact.HomeAddress.SecondaryAddress} {Environment.NewLine}" : string.Empty)}" +
+                          $"{contact.HomeAddress.City}, {contact.HomeAddress.State} {contact.HomeAddress.ZipCode}";
 
                 // Formats only the first phone number listed.
-                Phone = EntryFormatHelper.FormatPhoneNumberUSA(ct.PhoneNumbers?.FirstOrDefault().ToBusinessEntity());
+                Phone = EntryFormatHelper.FormatPhoneNumberUSA(contact.PhoneNumbers?.FirstOrDefault().ToBusinessEntity());
             }
         }
     }
@@ -151,7 +150,7 @@ public class UserProfileViewModel : PolicyBaseViewModel
         var bridge = await GetProfileBridgeURL();
 
         // check if bridge url is missing
-        if (string.IsNullOrEmpty(bridge.Item1))
+        if (string.IsNullOrEmpty(bridge.url))
         {
             await _popUpHelper.ShowPopup(new PopUpConfigModel
             {

@@ -117,12 +117,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Settings
         private async void SetMenuOptions()
         {
             var items = new List<Tuple<string, string, MenuPageTypes>>();
-            var isChangePasswordEnabled = false;
-
-            if (!isChangePasswordEnabled)
-            {
-                isChangePasswordEnabled = await _featureManager.IsEnabledAsync("DisplayChangePasswordOnMenu");
-            }
+            var isChangePasswordEnabled = await _featureManager.IsEnabledAsync("DisplayChangePasswordOnMenu");
 
             // The security entry is shown only when the "DisplayChangePasswordOnMenu" flag is on;
             // with the flag off the menu is empty.

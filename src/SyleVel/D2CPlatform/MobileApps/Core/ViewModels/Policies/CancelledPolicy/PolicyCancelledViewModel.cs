@@ -39,7 +39,6 @@ public class PolicyCancelledViewModel : BaseViewModel
         FirmId = (int)Policy.FirmId!;
     }
 
-    private string _email;
     private readonly INavigationService _navigationService;
     private readonly IMessagingCenterWrapper _messagingCenter;
     private string _textMessage;
@@ -202,11 +201,11 @@ public class PolicyCancelledViewModel : BaseViewModel
         _navigationService = n;
         _messagingCenter = m;
         // Create is synchronous, so the command finishes as soon as the navigation call returns.
-        OnCloseButtonCommand = ReactiveCommand.Create(CloseAsync);
+        OnCloseButtonCommand = ReactiveCommand.Create(Close);
         OnCallCommand = ReactiveCommand.CreateFromTask(CallAsync);
     }
 
-    private void CloseAsync()
+    private void Close()
     {
         // Asks the login view to clear the stored password before navigating back to it.
         _messagingCenter.Send("justPassword", "RemoveCredentialsFromLoginView");
