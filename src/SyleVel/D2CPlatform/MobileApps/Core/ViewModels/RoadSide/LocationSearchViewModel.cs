@@ -113,9 +113,9 @@ public class LocationSearchViewModel : PolicyBaseViewModel
             if (userLocation == null) break;
             // Distance in miles from the last known location; e.g. 1.23456 mi shows as "1.23 mi"
             // while the full value drives sorting.
-            var offsetBetweenLocations = Location.CalculateDistance(userLocation, new Location(location.Latitude, location.Longitude), DistanceUnits.Miles);
-            location.DistanceString = $"{Math.Round(offsetBetweenLocations, 2)} mi"; // For displaying on frontend
-            location.DistanceNumber = offsetBetweenLocations; // For sorting purposes
+            var distanceInMiles = Location.CalculateDistance(userLocation, new Location(location.Latitude, location.Longitude), DistanceUnits.Miles);
+            location.DistanceString = $"{Math.Round(distanceInMiles, 2)} mi"; // For displaying on frontend
+            location.DistanceNumber = distanceInMiles; // For sorting purposes
         }
         // An empty result leaves Places unchanged, so the old list stays visible.
         if (placeResult != null && placeResult.Count > 0 && placeText == PickupText)

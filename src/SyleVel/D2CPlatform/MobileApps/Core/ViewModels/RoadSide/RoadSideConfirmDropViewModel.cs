@@ -32,7 +32,7 @@ public class RoadSideConfirmDropViewModel : PolicyBaseViewModel
     public readonly IEssentialsWrapper _essentialsService;
     private readonly IMessagingCenterWrapper _messagingCenter;
     private GeoCodeLocation _currentLocation;
-    private IDispatcherTimer _poolingTimer;
+    private IDispatcherTimer _pollingTimer;
     private Dictionary<string, string> _logDetails = new Dictionary<string, string>() { { "FromPage", "Roadside Confirmation Page" } };
 
     public ReactiveCommand<Unit, Unit> RefreshCommand
@@ -186,14 +186,14 @@ public class RoadSideConfirmDropViewModel : PolicyBaseViewModel
         // Logs the screen view and resumes the status polling paused when the page was hidden;
         // loading the request, subscribing and starting the polling all happen in Init.
         LoggingService.LogEvent(LogEventNames.Roadside_Confirm_Location_Screen_View);
-        _poolingTimer?.Start();
+        _pollingTimer?.Start();
     }
 
     public override void ViewIsDisappearing(object sender, EventArgs e)
     {
         base.ViewIsDisappearing(sender, e);
         // Polling pauses while the page is hidden; the search subscription ends when it is popped.
-        _poolingTimer?.Stop();
+        _pollingTimer?.Stop();
         if (ViewModelPopping)
         {
             _messagingCenter.UnSubscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected");
@@ -207,7 +207,7 @@ public class RoadSideConfirmDropViewModel : PolicyBaseViewModel
         // so CallIDX and the status requests use its default CallIDX.
         _roadSideCustomerResponseModel = initData.Data is RoadSideCustomerResponseModel ? initData.Data as RoadSideCustomerResponseModel : new RoadSideCustomerResponseModel();
         //Get User Selected Location 
-        _messagingCenter.Subscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected", (arg1, loc) =>
+        _messagingCenter.Subscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected", (sender, loc) =>
         {
             if (loc != null)
                 ApplyLocation(loc);
@@ -219,8 +219,8 @@ public class RoadSideConfirmDropViewModel : PolicyBaseViewModel
         //Get Tow Truck ETA
         await GetServiceStatus();
 
-        //Start Pooling
-        StartPooling();
+        //Start Polling
+        StartPolling();
 
         //Get Vehicle Current location
         _currentLocation = await LoadCurrentLocationByGPS();
@@ -231,11 +231,11 @@ public class RoadSideConfirmDropViewModel : PolicyBaseViewModel
         }
     }
 
-    private void StartPooling()
+    private void StartPolling()
     {
         // The timer is kept so that leaving the page stops it and showing it again restarts it.
         // Each tick is another status call and another ArrivalTime update.
-        var timer = _poolingTimer = Application.Current.Dispatcher.CreateTimer();
+        var timer = _pollingTimer = Application.Current.Dispatcher.CreateTimer();
         // Every 5 seconds the ETA is fetched again, e.g. 12 service calls per minute while the
         // timer runs.
         timer.Interval = TimeSpan.FromSeconds(5);

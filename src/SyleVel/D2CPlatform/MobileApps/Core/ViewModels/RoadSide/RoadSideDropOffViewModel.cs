@@ -22,7 +22,6 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
         private bool searchOpen;
         private readonly IMessagingCenterWrapper _messagingCenter;
         private GeoCodeLocation _currentLocation;
-        private NsdCustomerServiceRequest _customerServiceRequest;
         private ReactiveCommand<Unit, Unit> confirmLocationCommand;
         private ReactiveCommand<Unit, Unit> locationEntryTapped;
         private readonly IRoadSideService _roadSideService;
@@ -64,12 +63,6 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
         public override async Task Init(NavModel initData)
         {
             await base.Init(initData);
-            // Only an NsdCustomerServiceRequest payload is kept; any other payload leaves the
-            // request null, and IsDistanceValid and ConfirmLocation then fail on it.
-            if (initData.Data is NsdCustomerServiceRequest)
-            {
-                _customerServiceRequest = initData.Data as NsdCustomerServiceRequest;
-            }
             // A search result arrives through this message and replaces the current location,
             // including the shown text; null results are ignored.
             _messagingCenter.Subscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected", (sender, arg) => {
@@ -78,6 +71,8 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
                     ApplyLocation(arg, true);
                 }
             });
+            // Only an NsdCustomerServiceRequest payload is kept; any other payload leaves the
+            // request null, and IsDistanceValid and ConfirmLocation then fail on it.
             if (initData.Data is NsdCustomerServiceRequest)
             {
                 customerServiceRequest = initData.Data as NsdCustomerServiceRequest;

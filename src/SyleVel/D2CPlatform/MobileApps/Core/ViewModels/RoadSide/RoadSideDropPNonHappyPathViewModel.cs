@@ -44,14 +44,14 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
         {
             await base.Init(initData);
 
-            string phone = Policy.PolicyNumber;
-            PolicyTitle = "Your Policy #" + phone;
+            string policyNumber = Policy.PolicyNumber;
+            PolicyTitle = "Your Policy #" + policyNumber;
 
             // Without a roadside ancillary product, the title shows the main policy number.
             if (!(Policy.AsPolicy()?.AncillaryProducts?.Any(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)) == true)) return;
             // Takes the first product named "road", ignoring case.
-            phone = Policy.AsPolicy().AncillaryProducts.FirstOrDefault(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)).PolicyNumber;
-            PolicyTitle = "Your Roadside Policy #" + phone;
+            policyNumber = Policy.AsPolicy().AncillaryProducts.FirstOrDefault(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)).PolicyNumber;
+            PolicyTitle = "Your Roadside Policy #" + policyNumber;
         }
 
         private void ExecuteCallCommand()

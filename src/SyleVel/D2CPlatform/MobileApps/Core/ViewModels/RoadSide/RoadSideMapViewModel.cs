@@ -146,10 +146,10 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
 
         private void SubscribeToLocationSelected()
         {
-            _messagingCenter.Subscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected", (arg1, arg2) =>
+            _messagingCenter.Subscribe<LocationSearchViewModel, GeoCodeLocation>(this, "LocationSelected", (sender, loc) =>
             {
-                if (arg2 != null)
-                    ApplyLocation(arg2);
+                if (loc != null)
+                    ApplyLocation(loc);
             });
         }
 
@@ -269,9 +269,9 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
 
             // With "RoadsideDay2" on, the customer's name and phone are not copied into the
             // service location.
-            var featureFlag = await _featureManager.IsEnabledAsync("RoadsideDay2");
+            var isRoadsideDay2Enabled = await _featureManager.IsEnabledAsync("RoadsideDay2");
 
-            if (featureFlag)
+            if (isRoadsideDay2Enabled)
             {
                 customerServiceRequest.ServiceLocation = new NsdServiceLocation()
                 {
@@ -292,11 +292,11 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
                 };
             }
 
-            Dictionary<string, string> p = new Dictionary<string, string>() { { "FromPage", "Roadside Location Page" } };
-            LoggingService.LogEvent(LogEventNames.Roadside_Continue, p, incAdalToken: true);
+            Dictionary<string, string> logDetails = new Dictionary<string, string>() { { "FromPage", "Roadside Location Page" } };
+            LoggingService.LogEvent(LogEventNames.Roadside_Continue, logDetails, incAdalToken: true);
             // "FB" always continues to more screens; other service names continue only when the
             // flag is on, otherwise the request is submitted from here.
-            if (customerServiceRequest.Service.Name.Equals("FB") || featureFlag)
+            if (customerServiceRequest.Service.Name.Equals("FB") || isRoadsideDay2Enabled)
             {
                 // "FB" and "LDT" need a drop-off place; the rest go straight to contact details.
                 if (customerServiceRequest.Service.Name.Equals("FB") || customerServiceRequest.Service.Name.Equals("LDT"))

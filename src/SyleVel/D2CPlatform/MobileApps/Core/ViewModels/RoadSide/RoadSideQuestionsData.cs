@@ -16,7 +16,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
         /// <summary>
         /// Loads a fresh copy of the questions, so no answer state carries over between requests.
         /// </summary>
-        public static async Task FillKestionKeyAsync()
+        public static async Task LoadQuestionsAsync()
         {
             var assembly = typeof(RoadSideQuestionsData).Assembly;
             var name = assembly.GetManifestResourceNames().Single(n => n.EndsWith(".RoadSideQuestions.json"));

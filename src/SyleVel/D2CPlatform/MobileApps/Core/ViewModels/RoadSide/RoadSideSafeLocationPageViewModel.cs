@@ -13,13 +13,13 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
     /// </summary>
     public class RoadSideSafeLocationPageViewModel : PolicyBaseViewModel
     {
-        private ICommand _noCallCommand;
+        private ICommand _noCommand;
 
         /// <summary>
         /// Built lazily on first read and cached, so the view binds to the same command instance
         /// every time.
         /// </summary>
-        public ICommand OnNoCommand => (_noCallCommand ??= new Command(ExecuteOnNoCommand));
+        public ICommand OnNoCommand => (_noCommand ??= new Command(ExecuteOnNoCommand));
 
         private ICommand _yesCommand;
 
@@ -50,7 +50,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
             serviceRequest.CustomerServiceRequest = new NsdCustomerServiceRequest();
             // Must finish before the next line reads the question list, or the request would carry
             // questions that were not yet filled.
-            await RoadSideQuestionsData.FillKestionKeyAsync();
+            await RoadSideQuestionsData.LoadQuestionsAsync();
             serviceRequest.Questions = RoadSideQuestionsData.Questions;
             await _navigationService.PushViewModel<RoadsideInitialQuestionsViewModel>(serviceRequest,true);
         }

@@ -235,16 +235,16 @@ public class RoadSideViewModel : PolicyBaseViewModel
 		}
 	}
 
-    private readonly ICoveragesService _converageService;
-    private readonly IRoadSideService _RoadSideService;
+    private readonly ICoveragesService _coverageService;
+    private readonly IRoadSideService _roadSideService;
 
     public RoadSideViewModel(ILoggingService l, IEssentialsWrapper essentials, IPopUpHelper p, INavigationService n, IMessagingCenterWrapper m, IConnectivityChecks c, IDCardService idc)
         : base(l, essentials, p, n, m, c, idc)
     {
         IsBusy = true;
         Title = Resources.AppResources.RoadSideAssistanceTitle;
-        _converageService = this.Service<ICoveragesService>();
-        _RoadSideService = this.Service<IRoadSideService>();
+        _coverageService = this.Service<ICoveragesService>();
+        _roadSideService = this.Service<IRoadSideService>();
         IsBackButtonVisible = true;
 
         VehicleClickedCommand = ReactiveCommand.CreateFromTask<VehicleModel>(ExecuteVehicleClickedCommand);
@@ -274,22 +274,22 @@ public class RoadSideViewModel : PolicyBaseViewModel
         await LoadData();
     }
 
-    private async Task<ValueResponse<CoveragesModel>> GetActiveAsync(int retrys)
+    private async Task<ValueResponse<CoveragesModel>> GetActiveAsync(int maxRetries)
     {
         try
         {
-            var res = await _converageService.GetActiveCoveragesAsync(Policy.PolicyId);
+            var res = await _coverageService.GetActiveCoveragesAsync(Policy.PolicyId);
             if (!res.Successful)
             {
                 bool cycle = true;
                 var index = 0;
                 do
                 {
-                    res = await _converageService.GetActiveCoveragesAsync(Policy.PolicyId);
+                    res = await _coverageService.GetActiveCoveragesAsync(Policy.PolicyId);
                     if (res.Successful && res.Value is not null)
                         cycle = false;
                     index++;
-                    if (index >= retrys)
+                    if (index >= maxRetries)
                         cycle = false;
                 } while (cycle);
             }
@@ -375,14 +375,14 @@ public class RoadSideViewModel : PolicyBaseViewModel
 
     private async Task CheckCvPolicyAndLoadData()
     {
-        bool IsCVPolicy = await FeatureManager.IsEnabledAsync("EnableCVPolicy");
-        if (Policy.Product.Equals("CV") && IsCVPolicy)
+        bool isCvPolicyEnabled = await FeatureManager.IsEnabledAsync("EnableCVPolicy");
+        if (Policy.Product.Equals("CV") && isCvPolicyEnabled)
         {
             LoadCVRoadsideData();
         }
     }
 
-    private string _aRSUrl = null!;
+    private string _arsUrl = null!;
 
 	public bool IsBusy
 	{
@@ -478,18 +478,18 @@ public class RoadSideViewModel : PolicyBaseViewModel
     {
         try
         {
-            bool IsEnabled = await _featureManager.IsEnabledAsync("EnableARSUrl");
-            if (!IsEnabled)
+            bool isArsUrlEnabled = await _featureManager.IsEnabledAsync("EnableARSUrl");
+            if (!isArsUrlEnabled)
             {
                 return;
             }
 
 			string policyNumber = Policy.PolicyNumber;
-			ValueResponse<RoadsideResponse> response = await this.Service<IRoadSideService>().GetEncompassRoadsideUrl(policyNumber);
+			ValueResponse<RoadsideResponse> response = await _roadSideService.GetEncompassRoadsideUrl(policyNumber);
             DisplayRequestService = !string.IsNullOrEmpty(response?.Value?.ARSUrl);
             if (DisplayRequestService)
             {
-                _aRSUrl = response.Value.ARSUrl;
+                _arsUrl = response.Value.ARSUrl;
             }
         }
         catch (Exception e)
@@ -544,8 +544,8 @@ public class RoadSideViewModel : PolicyBaseViewModel
         };
         Dictionary<string, string> jsonFormatVehicle = new Dictionary<string, string> { { "Vehicle", JsonConvert.SerializeObject(customerServiceRequest.Vehicle) } };
         LoggingService.LogEvent(LogEventNames.Roadside_Vehicle_selected, jsonFormatVehicle);
-        bool _IsEnabled = await _featureManager.IsEnabledAsync("RoadsideDay2");
-        if (_IsEnabled)
+        bool isRoadsideDay2Enabled = await _featureManager.IsEnabledAsync("RoadsideDay2");
+        if (isRoadsideDay2Enabled)
         {
             customerServiceRequest.Service = new NsdService();
             customerServiceRequest.Service.KeyLocDesc = _keyLocation;
@@ -591,7 +591,7 @@ public class RoadSideViewModel : PolicyBaseViewModel
         catch (Exception)
         {
         }
-        await _navigationService.PushViewModel<ARSWebPageViewModel>(_aRSUrl);
+        await _navigationService.PushViewModel<ARSWebPageViewModel>(_arsUrl);
     }
 
     private async Task ExecuteAccidentChecklistCommand()
