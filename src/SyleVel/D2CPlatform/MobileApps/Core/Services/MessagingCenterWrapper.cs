@@ -11,7 +11,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Services
     /// </summary>
     public class MessagingCenterWrapper : IMessagingCenterWrapper
     {
-        private sealed record Subscription(object Subscriber, Type Sender, Type Args, string Message, Action<object, object> Callback);
+        private sealed record Subscription(object Subscriber, Type SenderType, Type ArgsType, string Message, Action<object, object> Callback);
 
         private readonly List<Subscription> _subscriptions = new();
 
@@ -31,7 +31,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Services
         {
             lock (_subscriptions)
             {
-                _subscriptions.RemoveAll(s => s.Subscriber == subscriber && s.Sender == typeof(TSender) && s.Args == typeof(TArgs) && s.Message == message);
+                _subscriptions.RemoveAll(s => s.Subscriber == subscriber && s.SenderType == typeof(TSender) && s.ArgsType == typeof(TArgs) && s.Message == message);
             }
         }
 
@@ -43,17 +43,17 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.Services
             }
         }
 
-        private void Deliver(Type sender, Type args, string message, object senderValue, object argsValue)
+        private void Deliver(Type senderType, Type argsType, string message, object sender, object args)
         {
             List<Subscription> matches;
             lock (_subscriptions)
             {
-                matches = _subscriptions.Where(s => s.Sender == sender && s.Args == args && s.Message == message).ToList();
+                matches = _subscriptions.Where(s => s.SenderType == senderType && s.ArgsType == argsType && s.Message == message).ToList();
             }
 
             foreach (var subscription in matches)
             {
-                subscription.Callback(senderValue, argsValue);
+                subscription.Callback(sender, args);
             }
         }
     }
