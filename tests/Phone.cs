@@ -79,7 +79,7 @@ public sealed class Phone
     public Phone Press(string text)
     {
         var button = Visible(Top).OfType<Button>().Single(b => b.Text == text);
-        return On(((IButtonController)button).SendClicked);
+        return On(button.SendClicked);
     }
 
     public Phone SignIn(string user = "driver", string password = "Passw0rd!") => On(() =>

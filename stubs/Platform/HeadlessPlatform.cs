@@ -226,7 +226,7 @@ namespace Stubs.Platform
         private sealed class UiTimer : IDispatcherTimer
         {
             private Timer _timer;
-            private bool _ticked = true;
+            private bool _holdReleased = true;
 
             public TimeSpan Interval { get; set; }
 
@@ -242,7 +242,7 @@ namespace Stubs.Platform
                 {
                     return;
                 }
-                _ticked = false;
+                _holdReleased = false;
                 Hold();
                 _timer = new Timer(_ => Post(OnTick), null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
             }
@@ -251,7 +251,7 @@ namespace Stubs.Platform
             {
                 _timer?.Dispose();
                 _timer = null;
-                FirstTickDone();
+                ReleaseHold();
             }
 
             private void OnTick()
@@ -266,14 +266,14 @@ namespace Stubs.Platform
                     _timer = null;
                 }
                 Tick?.Invoke(this, EventArgs.Empty);
-                FirstTickDone();
+                ReleaseHold();
             }
 
-            private void FirstTickDone()
+            private void ReleaseHold()
             {
-                if (!_ticked)
+                if (!_holdReleased)
                 {
-                    _ticked = true;
+                    _holdReleased = true;
                     Release();
                 }
             }
