@@ -47,10 +47,11 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
             string policyNumber = Policy.PolicyNumber;
             PolicyTitle = "Your Policy #" + policyNumber;
 
-            // Without a roadside ancillary product, the title shows the main policy number.
-            if (!(Policy.AsPolicy()?.AncillaryProducts?.Any(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)) == true)) return;
-            // Takes the first product named "road", ignoring case.
-            policyNumber = Policy.AsPolicy().AncillaryProducts.FirstOrDefault(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)).PolicyNumber;
+            // Takes the first product named "road", ignoring case; without one, the title shows the
+            // main policy number.
+            var roadProduct = Policy.AsPolicy()?.AncillaryProducts?.FirstOrDefault(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase));
+            if (roadProduct == null) return;
+            policyNumber = roadProduct.PolicyNumber;
             PolicyTitle = "Your Roadside Policy #" + policyNumber;
         }
 

@@ -48,11 +48,11 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.RoadSide
             PolicyTitle = $"Your Policy #{policyNo}";
 
             // With a roadside add-on product, the title shows its number rather than the main
-            // policy's.
-            if (Policy.AsPolicy()?.AncillaryProducts?.Any(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)) == true)
+            // policy's. Matched case-insensitively on "road".
+            var roadProduct = Policy.AsPolicy()?.AncillaryProducts?.FirstOrDefault(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase));
+            if (roadProduct != null)
             {
-                // Matched case-insensitively on "road".
-                policyNo = Policy.AsPolicy().AncillaryProducts.FirstOrDefault(c => c.Product.ToLower().Equals("road", StringComparison.OrdinalIgnoreCase)).PolicyNumber;
+                policyNo = roadProduct.PolicyNumber;
                 PolicyTitle = $"Your Roadside Policy #{policyNo}";
             }
         }
