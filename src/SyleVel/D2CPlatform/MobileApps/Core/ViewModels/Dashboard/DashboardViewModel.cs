@@ -885,7 +885,7 @@ namespace SyleVel.D2CPlatform.MobileApps.Core.ViewModels.Dashboard
             {
                 // True for every channel but Agency (FieldSales included), so only agency
                 // policies get the independent-agent message.
-                bool isNonAgencyChannel = !isDistChanAgency || Policy ?.DistributionChannel == Channel.FieldSales;
+                bool isNonAgencyChannel = !isDistChanAgency;
                 BigRedButtonMessage = isNonAgencyChannel
                     ? isDA
                         ? AppResources.BigRedButtonMessageDirectAuto
